@@ -33,7 +33,9 @@ public class AudioManager : MonoBehaviour{
 		WHOOSH_NORMAL,
 		WHOOSH_PITCH,
 		WHOOSH_PITCH_LONG,
-		WHOOSH_PITCH_LOW
+		WHOOSH_PITCH_LOW,
+		THROW_FLING_1,
+		THROW_FLING_2
 	}
 
 	public static int sfxActive = -1;
@@ -66,7 +68,9 @@ public class AudioManager : MonoBehaviour{
 		1, //woesh normal
 		1, //woesh pitch
 		1, //woesh pitch long
-		1 //woesh pitch low
+		1, //woesh pitch low
+		1, //throw fling 1
+		1 //throw fling 2
 	};
 
 	/// <summary>
@@ -97,7 +101,9 @@ public class AudioManager : MonoBehaviour{
 		"sfx/woesh_normal",
 		"sfx/woesh_ptich_long",
 		"sfx/woesh_ptich_longg",
-		"sfx/woesh_ptich_low"
+		"sfx/woesh_ptich_low",
+		"sfx/Throw_fling_1",
+		"sfx/Throw_fling_2"
 	};
 
 	public static AudioManager singleton

@@ -1,0 +1,16 @@
+using UnityEngine;
+
+/// <summary>
+/// The in-game menu button (object "MenuButton", LevelLoader.menuButton): slides the pause menu
+/// in, which pauses the game.
+/// </summary>
+public class MenuButton : HudElement {
+	public override void MouseReleased() {
+		// Nothing while the score screen or the pause menu is shown or still sliding out.
+		if (HudManager.MenuActive || OptionsMenuInGame.Paused) {
+			return;
+		}
+		base.MouseReleased();
+		HudManager.SetActiveMenu( -1, typeof( OptionsMenuInGame ) );
+	}
+}
