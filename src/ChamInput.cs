@@ -248,6 +248,8 @@ public class ChamInput : MonoBehaviour
 		var direction = mousePosition - Vector3.forward * 500.0f;
 		if( Physics.Raycast(direction, (mousePosition - direction).normalized, out hit, 500.0f, 1 << 9 | 1 << 13) )
 		{
+			// Swing launches the tongue at this position for CANT_SHOOT too, so every hit sets it.
+			anchorPosition = hit.collider.transform.position;
 			AnchorPoint an = hit.collider.GetComponent<AnchorPoint>();
 			if( an ) {
 				// Anchors must match the chameleon's colour and lie within 450 units of the

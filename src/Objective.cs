@@ -20,7 +20,7 @@ public static class Objective
 	static float finishedStartTime = -1;
 
 	/// <summary>
-	/// This build is the Lite edition (the rating link names ChameleonLite).
+	/// This build is the Lite edition (the rating link names the Lite edition).
 	/// </summary>
 	public static bool IsLiteVersion {
 		get { return true; }

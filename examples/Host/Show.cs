@@ -1,0 +1,254 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+
+/// <summary>
+/// The screen as text: scene, menus and their buttons, HUD texts, the level's state, and the
+/// sounds, links and prints since the last show.
+/// </summary>
+public static class Show {
+	// Still art of the scenes whose showing matters (title, social buttons, prompt, intro logo).
+	static readonly string[] art = { "Leader", "Title", "TitleHD", "TitleLite", "TitleHDLite", "TitleSmall", "GCButton", "FBButton", "TWButton", "FollowUs", "Privolix", "giftizButton", "TapToStart" };
+
+	static readonly Dictionary<AudioSource, int> heard = new Dictionary<AudioSource, int>( ReferenceEqualityComparer.Instance );
+	static readonly List<string> sounds = new List<string>();
+	static int shownOutput;
+
+	public static void Clear() {
+		heard.Clear();
+		sounds.Clear();
+		shownOutput = 0;
+		GUILayout.shown.Clear();
+	}
+
+	/// <summary>
+	/// Called after each frame, so sounds of objects destroyed before the next show are kept.
+	/// </summary>
+	public static void Collect() {
+		foreach (AudioSource source in UnityEngine.Object.FindObjectsOfType( typeof( AudioSource ) )) {
+			heard.TryGetValue( source, out int seen );
+			for (int i = seen; i < source.played.Count; i++) {
+				sounds.Add( source.played[i] + (source.mute ? " (muted)" : "") );
+			}
+			heard[source] = source.played.Count;
+		}
+	}
+
+	public static string Screen() {
+		StringBuilder s = new StringBuilder();
+		s.Append( "scene " + Application.loadedLevelName );
+		MenuTransition transition = UnityEngine.Object.FindObjectOfType( typeof( MenuTransition ) ) as MenuTransition;
+		if (transition && transition.closed) {
+			s.Append( ", transition closed" );
+		}
+		if (OptionsMenuInGame.Paused) {
+			s.Append( ", paused" );
+		}
+		GameObject music = GameObject.Find( "Music" );
+		if (music && music.audio) {
+			s.Append( music.audio.isPlaying ? ", music playing" : ", music off" );
+		}
+		s.AppendLine();
+
+		foreach (Menu menu in Find<Menu>()) {
+			bool shown = Get<bool>( menu, "menuActive" ), movingIn = Get<bool>( menu, "movingIn" ), movingOut = Get<bool>( menu, "movingOut" );
+			if (shown || movingIn || movingOut) {
+				string line = "menu " + menu.GetType().Name + (movingIn ? " moving in" : movingOut ? " moving out" : " shown");
+				if (Get<int>( menu, "PAGE_COUNT" ) > 1) {
+					line += ", page " + (Get<int>( menu, "page" ) + 1);
+				}
+				ScoreScreen score = menu as ScoreScreen;
+				if (score) {
+					line += ", stars lit " + new GameObject[] { score.star1, score.star2, score.star3 }.Count( g => ActiveInHierarchy( g ) );
+					line += Visible( score.newHighscore ) ? ", new highscore" : "";
+				}
+				s.AppendLine( line );
+			}
+		}
+		List<HudElement> buttons = Find<HudElement>().Where( b => Visible( b.gameObject ) ).ToList();
+		string lastType = null;
+		foreach (IGrouping<int, HudElement> row in buttons.GroupBy( b => (int)Math.Round( Where( b.gameObject ).y ) ).OrderByDescending( g => g.Key )) {
+			s.AppendLine( "  buttons: " + string.Join( "; ", row.OrderBy( b => Where( b.gameObject ).x ).Select( b => Button( b, ref lastType ) ) ) );
+		}
+		List<string> texts = Find<TextSprite>().Where( t => t.Initialized && t.Text != "" && !UnderButton( t.transform ) && Drawn( t ) ).Select( t => Quote( t.Text ) + " " + Pos( Where( t.gameObject ) ) ).ToList();
+		if (texts.Count > 0) {
+			s.AppendLine( "texts: " + string.Join( "; ", texts ) );
+		}
+		List<string> arts = new List<string>();
+		foreach (string name in art) {
+			GameObject go = GameObject.Find( name );
+			Sprite sprite = go ? go.GetComponent<Sprite>() : null;
+			if (sprite && ActiveInHierarchy( go )) {
+				arts.Add( name + (sprite.color.a < 1 ? " (alpha " + Num( sprite.color.a, "0.00" ) + ")" : "") );
+			}
+		}
+		if (arts.Count > 0) {
+			s.AppendLine( "shown: " + string.Join( ", ", arts ) );
+		}
+
+		Level( s );
+
+		if (sounds.Count > 0) {
+			// Repeats in a row are counted, e.g. "GameMusic x3".
+			List<string> counted = new List<string>();
+			for (int i = 0, n; i < sounds.Count; i += n) {
+				for (n = 1; i + n < sounds.Count && sounds[i + n] == sounds[i]; n++) { }
+				counted.Add( sounds[i] + (n > 1 ? " x" + n : "") );
+			}
+			s.AppendLine( "sounds: " + string.Join( ", ", counted ) );
+			sounds.Clear();
+		}
+		List<string> links = new List<string>(), prints = new List<string>();
+		for (; shownOutput < Engine.Output.Count; shownOutput++) {
+			string line = Engine.Output[shownOutput];
+			if (line.StartsWith( "OpenURL " )) {
+				links.Add( line.Substring( 8 ) );
+			}
+			else {
+				prints.Add( line );
+			}
+		}
+		if (links.Count > 0) {
+			s.AppendLine( "links: " + string.Join( ", ", links ) );
+		}
+		if (prints.Count > 0) {
+			s.AppendLine( "prints: " + string.Join( " | ", prints ) );
+		}
+		if (GUILayout.shown.Count > 0) {
+			s.AppendLine( "gui: " + string.Join( " | ", GUILayout.shown ) );
+		}
+		return s.ToString().TrimEnd();
+	}
+
+	// The level's state: name, chameleon, stars, flowers, paint, bug, camera.
+	static void Level( StringBuilder s ) {
+		if (Application.loadedLevelName != Scenes.LEVEL) {
+			return;
+		}
+		Swing swing = UnityEngine.Object.FindObjectOfType( typeof( Swing ) ) as Swing;
+		GameObject levelName = GameObject.Find( "LevelName" );
+		int theme = Get<int>( typeof( LevelLoader ), "currentTheme" ), level = Get<int>( typeof( LevelLoader ), "currentLevel" );
+		string file = theme == 0 ? LevelLoader.TERRARIUM[level] : theme == 1 ? LevelLoader.MYSTIC[level] : "theme " + theme;
+		s.AppendLine( "level " + file + (levelName ? " " + Quote( levelName.GetComponent<TextSprite>().Text ) : "") );
+		if (swing) {
+			Chameleon cham = swing.GetComponent<Chameleon>();
+			s.AppendLine( "chameleon " + swing.GetState + " " + Pos( swing.transform.position ) + (cham ? " " + Get<GroundRect.GroundColor>( cham, "currentColor" ) : "") + ", action " + ChamInput.CurrentAction );
+		}
+		List<string> stars = Find<Star>().Where( t => !Get<bool>( t, "pickedup" ) ).Select( t => Pos( t.transform.position ) ).ToList();
+		s.AppendLine( "stars left " + Star.numStars + (stars.Count > 0 ? ": " + string.Join( " ", stars ) : "") );
+		List<string> flowers = Find<AnchorPoint>().Select( a => a.color + " " + LevelPieces.TypeName( a.type ) + " " + Pos( a.transform.position ) + (a.open ? " open" : "") ).ToList();
+		if (flowers.Count > 0) {
+			s.AppendLine( "flowers: " + string.Join( "; ", flowers ) );
+		}
+		List<string> paints = Find<Paint>().Select( p => p.color + " " + Pos( p.transform.position ) ).ToList();
+		if (paints.Count > 0) {
+			s.AppendLine( "paint: " + string.Join( "; ", paints ) );
+		}
+		BugSpawn bug = UnityEngine.Object.FindObjectOfType( typeof( BugSpawn ) ) as BugSpawn;
+		if (bug) {
+			s.AppendLine( "bug " + Pos( bug.transform.position ) );
+		}
+		Camera cam = Camera.main;
+		if (cam) {
+			s.AppendLine( "camera " + Pos( cam.transform.position ) + " size " + Num( cam.orthographicSize, "0" ) + (CameraFollow.TapToContinue ? ", overview" : "") );
+		}
+	}
+
+	// The label (its text, else its TextSprite's, else the object's name); the type when it changes.
+	static string Button( HudElement b, ref string lastType ) {
+		TextSprite label = b.GetComponentInChildren<TextSprite>();
+		FieldInfo lockedField = Field( b.GetType(), "locked" );
+		bool locked = lockedField != null && (bool)lockedField.GetValue( b );
+		string text = locked ? "locked" : Quote( b.text != "" ? b.text : label && label.Text != "" ? label.Text : b.name.Replace( "(Clone)", "" ) );
+		string type = b.GetType().Name == lastType ? "" : " " + b.GetType().Name;
+		lastType = b.GetType().Name;
+		return text + type + " " + Pos( Where( b.gameObject ) );
+	}
+
+	static List<T> Find<T>() where T : Component {
+		return UnityEngine.Object.FindObjectsOfType( typeof( T ) ).Cast<T>().Where( c => ActiveInHierarchy( c.gameObject ) ).ToList();
+	}
+
+	// A text shows while one of its letters is drawn (TextSprite.SetActive turns their renderers off).
+	static bool Drawn( TextSprite text ) {
+		return Visible( text.gameObject ) && Get<List<Transform>>( text, "letterTransforms" ).Any( l => l && ActiveInHierarchy( l.gameObject ) && l.renderer.enabled );
+	}
+
+	// Button labels are listed with their buttons.
+	static bool UnderButton( Transform t ) {
+		for (; t != null; t = t.parent) {
+			if (t.GetComponent<HudElement>()) {
+				return true;
+			}
+		}
+		return false;
+	}
+
+	static bool ActiveInHierarchy( GameObject go ) {
+		for (Transform t = go.transform; t != null; t = t.parent) {
+			if (!t.gameObject.active) {
+				return false;
+			}
+		}
+		return true;
+	}
+
+	// Active, drawn, and on screen.
+	static bool Visible( GameObject go ) {
+		if (!ActiveInHierarchy( go ) || go.renderer && !go.renderer.enabled) {
+			return false;
+		}
+		Camera cam = Camera.main;
+		if (!cam) {
+			return true;
+		}
+		Vector3 d = Where( go ) - cam.transform.position;
+		return Mathf.Abs( d.x ) <= cam.orthographicSize * cam.aspect + 1 && Mathf.Abs( d.y ) <= cam.orthographicSize + 1;
+	}
+
+	/// <summary>
+	/// Where an object shows, in world units of the main camera (what a tap there hits). Layer 14
+	/// is drawn by the UI camera, so its place on screen is taken over to the main camera's view.
+	/// </summary>
+	static Vector3 Where( GameObject go ) {
+		Vector3 p = go.transform.position;
+		Camera ui = UICamera.uiCamera, cam = Camera.main;
+		if (go.layer != 14 || !ui || !cam) {
+			return p;
+		}
+		return cam.transform.position + (p - ui.transform.position) * (cam.orthographicSize / ui.orthographicSize);
+	}
+
+	static string Pos( Vector3 p ) {
+		return "(" + Num( p.x, "0" ) + ", " + Num( p.y, "0" ) + ")";
+	}
+
+	static string Num( float f, string format ) {
+		return f.ToString( format, CultureInfo.InvariantCulture );
+	}
+
+	static string Quote( string text ) {
+		return "\"" + text + "\"";
+	}
+
+	// Reads a field that the scripts keep private or internal (not visible from the host).
+	static T Get<T>( object target, string name ) {
+		Type type = target as Type ?? target.GetType();
+		FieldInfo field = Field( type, name );
+		return (T)field.GetValue( target is Type ? null : target );
+	}
+
+	static FieldInfo Field( Type type, string name ) {
+		for (; type != null; type = type.BaseType) {
+			FieldInfo field = type.GetField( name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic );
+			if (field != null) {
+				return field;
+			}
+		}
+		return null;
+	}
+}
