@@ -16,6 +16,9 @@ public static class MathUtils
 	{
 		float cross = a.x * b.y - a.y * b.x;
 		float dot = a.x * b.x + a.y * b.y;
+		// A zero vector has no direction: 0 (Atan2 of signed zeros would give 180).
+		if(cross == 0 && dot == 0)
+			return 0;
 		return Mathf.Atan2(cross, dot) * Mathf.Rad2Deg;
 	}
 

@@ -430,6 +430,8 @@ public class Swing : MonoBehaviour, IPausable
             if (iState == State.STATIONARY)
                 chamSprite.PlayAnim("Idle");
             tongue.Hide();
+            // The shot is over once the tongue is back (a miss hits no ground to end it).
+            launched = false;
         }
         else if (!tongue.isVisible && airShotNextFrame)
         {
@@ -570,7 +572,9 @@ public class Swing : MonoBehaviour, IPausable
                                 Destroy(caughtBug.gameObject);
                                 caughtBug = null;
                                 ReleaseTongue();
-                                audio.PlayOneShot(bugEat, 0.5f);
+                                // bugEat is only loaded by EatBug, which ends the level.
+                                if (AudioManager.Active)
+                                    audio.PlayOneShot(bugEat = AudioManager.GetClip(AudioManager.SFX.WORM_VREET), 0.5f);
                                 chamSprite.PlayAnim("Munchin");
                                 Invoke("StopMunching", 1f);
                             }
