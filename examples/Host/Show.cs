@@ -32,7 +32,10 @@ public static class Show {
 		foreach (AudioSource source in UnityEngine.Object.FindObjectsOfType( typeof( AudioSource ) )) {
 			heard.TryGetValue( source, out int seen );
 			for (int i = seen; i < source.played.Count; i++) {
-				sounds.Add( source.played[i] + (source.mute ? " (muted)" : "") );
+				// The source's settings now are those of the last sound it started this frame.
+				bool last = i == source.played.Count - 1;
+				string settings = !last ? "" : (source.volume != 1 ? " v" + Num( source.volume, "0.##" ) : "") + (source.pitch != 1 ? " p" + Num( source.pitch, "0.##" ) : "") + (source.loop ? " loop" : "");
+				sounds.Add( source.played[i] + settings + (source.mute ? " (muted)" : "") );
 			}
 			heard[source] = source.played.Count;
 		}
@@ -74,7 +77,7 @@ public static class Show {
 		foreach (IGrouping<int, HudElement> row in buttons.GroupBy( b => (int)Math.Round( Where( b.gameObject ).y ) ).OrderByDescending( g => g.Key )) {
 			s.AppendLine( "  buttons: " + string.Join( "; ", row.OrderBy( b => Where( b.gameObject ).x ).Select( b => Button( b, ref lastType ) ) ) );
 		}
-		List<string> texts = Find<TextSprite>().Where( t => t.Initialized && t.Text != "" && !UnderButton( t.transform ) && Drawn( t ) ).Select( t => Quote( t.Text ) + " " + Pos( Where( t.gameObject ) ) ).ToList();
+		List<string> texts = Find<TextSprite>().Where( t => t.Initialized && t.Text != "" && !UnderButton( t.transform ) && Drawn( t ) ).Select( t => Quote( t.Text ) + " " + Pos( Where( t.gameObject ) ) + Letters( t ) ).ToList();
 		if (texts.Count > 0) {
 			s.AppendLine( "texts: " + string.Join( "; ", texts ) );
 		}
@@ -154,7 +157,56 @@ public static class Show {
 		}
 		Camera cam = Camera.main;
 		if (cam) {
-			s.AppendLine( "camera " + Pos( cam.transform.position ) + " size " + Num( cam.orthographicSize, "0" ) + (CameraFollow.TapToContinue ? ", overview" : "") );
+			// The overview's edge arrows, and where the background and UI cameras are.
+			List<string> arrows = Find<AttachToCamera>().Where( a => a.name.EndsWith( "Arrow" ) && a.renderer.enabled ).Select( a => a.name.Replace( "Arrow", "" ).ToLowerInvariant() ).ToList();
+			s.AppendLine( "camera " + Pos( cam.transform.position ) + " size " + Num( cam.orthographicSize, "0" ) + (CameraFollow.TapToContinue ? ", overview" : "") + (arrows.Count > 0 ? ", arrows " + string.Join( " ", arrows ) : "")
+				+ (BGCamera.bgCamera ? ", bg " + Pos( BGCamera.bgCamera.transform.position ) : "") + (UICamera.uiCamera ? ", ui " + Pos( UICamera.uiCamera.transform.position ) : "") );
+		}
+		Scenery( s );
+	}
+
+	// Job 14's pieces: sky, ground with its grass and bushes, clouds, parallax layers, swinging
+	// balls, tutorial arrows, hints, the tongue trail.
+	static void Scenery( StringBuilder s ) {
+		List<string> parts = new List<string>();
+		GameObject sky = GameObject.Find( "Sky" );
+		if (sky && sky.renderer && sky.renderer.sharedMaterial) {
+			parts.Add( "sky " + Quote( sky.renderer.sharedMaterial.name ) );
+		}
+		List<GroundRect> grounds = Find<GroundRect>();
+		if (grounds.Count > 0) {
+			int grass = grounds.Sum( g => g.GetComponentsInChildren<Transform>().Count( t => t.name.StartsWith( "Grass" ) ) );
+			int bushes = Find<FixBushes>().Count;
+			parts.Add( "ground " + grounds.Count + " (grass " + grass + ", bushes " + bushes + ")" );
+		}
+		List<ScrollAround> clouds = Find<ScrollAround>();
+		if (clouds.Count > 0) {
+			parts.Add( "clouds " + string.Join( " ", clouds.Select( c => Pos( c.transform.position ) ) ) );
+		}
+		List<Parralax> layers = Find<Parralax>();
+		if (layers.Count > 0) {
+			parts.Add( "parallax " + string.Join( " ", layers.Select( l => Pos( l.transform.position ) ) ) );
+		}
+		foreach (SwingFromAnchor ball in Find<SwingFromAnchor>()) {
+			parts.Add( "swing ball " + Pos( ball.transform.position ) + " angle " + Num( ball.transform.eulerAngles.z > 180 ? ball.transform.eulerAngles.z - 360 : ball.transform.eulerAngles.z, "0" ) );
+		}
+		foreach (TutorialArrow arrow in Find<TutorialArrow>()) {
+			parts.Add( "tutorial arrow " + Pos( arrow.transform.position ) );
+		}
+		foreach (EnableOnTrigger hint in Find<EnableOnTrigger>()) {
+			parts.Add( "hint " + Pos( hint.transform.position ) + (hint.GetComponentsInChildren<Renderer>().Any( r => r.enabled ) ? " shown" : " hidden") );
+		}
+		foreach (TronTrail trail in Find<TronTrail>()) {
+			Mesh mesh = trail.GetComponent<MeshFilter>().sharedMesh;
+			parts.Add( "trail " + (mesh ? mesh.vertices.Length / 2 : 0) + " sections" );
+		}
+		foreach (ChamCursor cursor in Find<ChamCursor>()) {
+			foreach (GameObject shown in new GameObject[] { cursor.TongueObject, cursor.NoAction, cursor.Walk, cursor.Launch }.Where( g => g && ActiveInHierarchy( g ) )) {
+				parts.Add( "cursor " + shown.name + " " + Pos( shown.transform.position ) );
+			}
+		}
+		if (parts.Count > 0) {
+			s.AppendLine( "scenery: " + string.Join( "; ", parts ) );
 		}
 	}
 
@@ -176,6 +228,18 @@ public static class Show {
 	// A text shows while one of its letters is drawn (TextSprite.SetActive turns their renderers off).
 	static bool Drawn( TextSprite text ) {
 		return Visible( text.gameObject ) && Get<List<Transform>>( text, "letterTransforms" ).Any( l => l && ActiveInHierarchy( l.gameObject ) && l.renderer.enabled );
+	}
+
+	// Where the letters' centres run from and to, and their colour when it is not plain white.
+	static string Letters( TextSprite text ) {
+		List<Transform> letters = Get<List<Transform>>( text, "letterTransforms" ).Where( l => l ).ToList();
+		if (letters.Count == 0) {
+			return "";
+		}
+		string span = " x " + Num( letters.Min( l => Where( l.gameObject ).x ), "0" ) + ".." + Num( letters.Max( l => Where( l.gameObject ).x ), "0" );
+		Mesh mesh = letters[0].GetComponent<MeshFilter>().sharedMesh;
+		Color c = mesh && mesh.colors.Length > 0 ? mesh.colors[0] : Color.white;
+		return span + (c == Color.white ? "" : " colour " + Num( c.r, "0.##" ) + "/" + Num( c.g, "0.##" ) + "/" + Num( c.b, "0.##" ) + "/" + Num( c.a, "0.##" ));
 	}
 
 	// Button labels are listed with their buttons.
