@@ -271,6 +271,12 @@ public static class LevelPieces
 		GameObject cloud = Child("Cloud", root, new Vector3(0, 250, 400));
 		AddSprite(cloud, 256, 128);
 		cloud.AddComponent<ScrollAround>().moveSpeed = 10;
+
+		// The sky CameraFollow looks up among the camera's children, far behind: a view-sized sprite
+		// that ScaleWithCameraSky keeps covering the view as the camera zooms.
+		GameObject sky = Child("Sky", root, new Vector3(0, 0, 900));
+		AddSprite(sky, 1024, 768);
+		sky.AddComponent<ScaleWithCameraSky>();
 		return root;
 	}
 
@@ -396,6 +402,8 @@ public static class LevelPieces
 		AddSphere(root, 40, false);
 		AddSprite(root, 64, 64);
 		root.AddComponent<Paint>().color = color;
+		// The paint blob spins half a turn a second; nothing else turns it.
+		root.AddComponent<Rotate>();
 		return root;
 	}
 
@@ -476,19 +484,23 @@ public static class LevelPieces
 	{
 		GameObject root = new GameObject("Text");
 		root.AddComponent<TextSprite>();
+		// A tutorial text: shown for a while, then faded out.
+		root.AddComponent<FadeTextsprite>();
 		return root;
 	}
 
 	/// <summary>
 	/// A hint sprite shown (or hidden) once the player enters the trigger box; the level line sets
-	/// the box.
+	/// the box. The sprite and its FadeSprite sit on the root, where EnableOnTrigger and FadeSprite
+	/// look them up, so a hint shown on entry fades.
 	/// </summary>
 	static GameObject BuildHint()
 	{
 		GameObject root = new GameObject("Hint");
 		AddBox(root, new Vector3(200, 200, 200), true);
 		root.AddComponent<EnableOnTrigger>();
-		AddSprite(Child("HintSprite", root, Vector3.zero), 128, 64);
+		AddSprite(root, 128, 64);
+		root.AddComponent<FadeSprite>();
 		return root;
 	}
 

@@ -57,10 +57,17 @@ public class HudElement : MonoBehaviour {
 		get { return !RateOurGame.ShowingRateScreen; }
 	}
 	
+	/// <summary>
+	/// True for a button that acts on the press instead of the release.
+	/// </summary>
+	protected virtual bool ActsOnPress {
+		get { return false; }
+	}
+	
 	// LateUpdate, because subclasses (GiftizButton) have an Update of their own; by now the menu
 	// has updated its drag state for this frame.
 	void LateUpdate() {
-		if (ChamInput.MouseReleased && Reachable && Touched()) {
+		if ((ActsOnPress ? ChamInput.MousePressed : ChamInput.MouseReleased) && Reachable && Touched()) {
 			Menu menu = ParentMenu();
 			if (menu && menu.Dragging) {
 				return;

@@ -36,10 +36,14 @@ public static class Scenes {
 	/// <summary>
 	/// The boot scene. The rating prompt lives here: it keeps itself (DontDestroyOnLoad) and
 	/// counts app runs in Start, so it is made once per run, not on every visit to the menu.
+	/// The orientation follower keeps itself too; it shares that object, which LevelLoader.Clear
+	/// also keeps.
 	/// </summary>
 	static void Startup() {
 		new GameObject( "Startup" ).AddComponent< Startup >();
-		new GameObject( "RateOurGame" ).AddComponent< RateOurGame >();
+		GameObject rate = new GameObject( "RateOurGame" );
+		rate.AddComponent< RateOurGame >();
+		rate.AddComponent< RotateView >();
 	}
 
 	static void MainMenuScene() {
@@ -89,8 +93,10 @@ public static class Scenes {
 
 		TapToStart( new Vector3( 0, -200, 0 ) );
 
-		// The intro logo covers the screen; LeaderFadeSprite fades it and hides it.
+		// The intro logo covers the screen; LeaderFadeSprite fades it and hides it. It is 4:3 art
+		// under a camera 768 units tall, so ScaleToAspect widens it to wider screens.
 		GameObject leader = Art( "Leader", null, new Vector3( 0, 0, -60 ), 1024, 768 );
+		leader.AddComponent< ScaleToAspect >();
 		Sprite logo = leader.GetComponent< Sprite >();
 		logo.SetColor( new Color( 1, 1, 1, 0 ) );
 		leader.AddComponent< LeaderFadeSprite >().leader = logo;
@@ -111,6 +117,8 @@ public static class Scenes {
 		sky.AddComponent< LoadSkyMaterial >();
 
 		GameObject menuButton = Hud( "Prefabs/HUD/MenuButton", "MenuButton" );
+		// Keeps its size on screen in step with the screen height (768 pixels as the base).
+		menuButton.AddComponent< ScaleWithResolution >();
 		GameObject resetButton = Hud( "Prefabs/HUD/ResetButton", "ResetButton" );
 
 		GameObject levelName = Hud( "Prefabs/HUD/TextSprite", "LevelName" );

@@ -42,6 +42,8 @@ public static class Show {
 	}
 
 	public static string Screen() {
+		// As the scene view draws: a script that throws here is reported like one in a frame.
+		Engine.DrawGizmos();
 		StringBuilder s = new StringBuilder();
 		s.Append( "scene " + Application.loadedLevelName );
 		MenuTransition transition = UnityEngine.Object.FindObjectOfType( typeof( MenuTransition ) ) as MenuTransition;
@@ -123,6 +125,10 @@ public static class Show {
 		}
 		if (GUILayout.shown.Count > 0) {
 			s.AppendLine( "gui: " + string.Join( " | ", GUILayout.shown ) );
+		}
+		if (Gizmos.drawn.Count > 0) {
+			// Counted by kind, e.g. "gizmos: 12 spheres, 1 line".
+			s.AppendLine( "gizmos: " + string.Join( ", ", Gizmos.drawn.GroupBy( d => d.Split( ' ' )[0] ).Select( g => g.Count() + " " + g.Key + (g.Count() > 1 ? "s" : "") ) ) );
 		}
 		return s.ToString().TrimEnd();
 	}

@@ -110,6 +110,13 @@ namespace UnityEngine {
 			Input.EndFrame();
 		}
 
+		// As the scene view when it draws: OnDrawGizmos to every active object's enabled behaviours; Gizmos.drawn holds the result.
+		public static void DrawGizmos() {
+			Gizmos.drawn.Clear();
+			foreach (MonoBehaviour b in behaviours.ToArray())
+				if (b.awoken && !b.destroyed && b.enabled && b.gameObject.active) Call(b, "OnDrawGizmos");
+		}
+
 		static void RunStarts() {
 			foreach (MonoBehaviour b in behaviours.ToArray())
 				if (!b.started && b.awoken && !b.destroyed && b.enabled && b.gameObject.active) {

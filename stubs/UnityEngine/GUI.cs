@@ -1,4 +1,4 @@
-// Stand-in for Unity's immediate-mode GUI, GUITexture and Gizmos: nothing is drawn; GUILayout.Button answers the host's clicks.
+// Stand-in for Unity's immediate-mode GUI, GUITexture and Gizmos: nothing is drawn; GUILayout.Button answers the host's clicks, Gizmos keeps what it was asked to draw.
 using System.Collections.Generic;
 
 namespace UnityEngine {
@@ -29,8 +29,10 @@ namespace UnityEngine {
 
 	public static class Gizmos {
 		public static Color color = Color.white;
-		public static void DrawLine(Vector3 from, Vector3 to) { }
-		public static void DrawWireSphere(Vector3 center, float radius) { }
-		public static void DrawWireCube(Vector3 center, Vector3 size) { }
+		// What was asked to be drawn, e.g. "sphere (0, 200, 0) r 160"; Engine.DrawGizmos clears it.
+		public static List<string> drawn = new List<string>();
+		public static void DrawLine(Vector3 from, Vector3 to) { drawn.Add("line " + from + " " + to); }
+		public static void DrawWireSphere(Vector3 center, float radius) { drawn.Add("sphere " + center + " r " + radius); }
+		public static void DrawWireCube(Vector3 center, Vector3 size) { drawn.Add("cube " + center + " " + size); }
 	}
 }
