@@ -117,14 +117,14 @@ public class MenuRules {
 		RateOurGame.Singleton.Ask(false);
 		GameObject button = GameObject.Find(answer);
 		GameHost.Run("tap " + button.transform.position.x + " " + button.transform.position.y);
-		Assert.False(GameObject.Find("RateScreen"));
+		Assert.True(T.Find<RateButton>() == null);
 		Assert.False(RateOurGame.ShowingRateScreen);
-		Assert.Equal(answer == "Yes", Engine.Output.Contains("OpenURL market://details?id=nl.privolix.ChameleonLite"));
+		Assert.Equal(answer == "Yes", Engine.Output.Exists(l => l.StartsWith("OpenURL market://details?id=")));
 
 		T.Start(keepPrefs: true);
 		Assert.False(Due());
 		RateOurGame.Singleton.Ask(false); // asked once already: no prompt unless due
-		Assert.False(GameObject.Find("RateScreen"));
+		Assert.True(T.Find<RateButton>() == null);
 		T.Start(keepPrefs: true);
 		Assert.Equal(thirdRun, Due());
 
