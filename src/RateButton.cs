@@ -14,6 +14,8 @@ public class RateButton : HudElement {
 		base.MouseReleased();
 		RateOurGame.Singleton.ButtonClicked( gameObject.name );
 		Destroy( transform.root.gameObject );
+		// The tap is used up here, so the menu under the prompt does not take it as well.
+		ChamInput.Singleton.Reset();
 	}
 	
 	void OnDestroy() {

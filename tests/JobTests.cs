@@ -260,6 +260,8 @@ public class JobTests {
 		Tap(GameObject.Find("Yes"));
 		Assert.Contains(Engine.Output, l => l.StartsWith("OpenURL market://details?id="));
 		Assert.Null(T.Find<RateButton>());
+		Run("wait 1");
+		Assert.Null(T.Find<StartButton>()); // the answer was not a tap to start either
 
 		PlayerPrefs.SetInt("runsUntilAsk1.2", 1);
 		T.Start(keepPrefs: true);
