@@ -46,6 +46,7 @@ public static class T {
 	/// </summary>
 	public static void Start(bool keepPrefs = false) {
 		if (!keepPrefs) {
+			if (Engine.PrefsPath.StartsWith(Path.GetTempPath())) File.Delete(Engine.PrefsPath);
 			Engine.PrefsPath = Path.Combine(Path.GetTempPath(), "t1-" + Guid.NewGuid().ToString("N") + ".prefs");
 		}
 		foreach ((FieldInfo f, object v) in initial) f.SetValue(null, Copy(v));
