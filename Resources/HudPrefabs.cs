@@ -137,19 +137,18 @@ public static class HudPrefabs
 	}
 
 	/// <summary>
-	/// The rating prompt. It keeps in front of the UI camera (the level's view) or stays at the
-	/// origin where there is none (the main menu), so it is on the main camera's layer; each
-	/// button's name is its answer.
+	/// The rating prompt. It keeps in front of the UI camera, so it is on the UI layer, which that
+	/// camera draws at its own size in a level and on the main menu; each button's name is its answer.
 	/// </summary>
 	static GameObject BuildRateScreen()
 	{
-		GameObject root = SpriteObject("RateScreen", null, Vector3.zero, 600, 640, 0);
+		GameObject root = SpriteObject("RateScreen", null, Vector3.zero, 600, 640, UI);
 		root.AddComponent<ScaleToCamera>();
-		BuildTextSprite("Question", root, new Vector3(0, 220, -1), 0, "Rate this game?");
+		BuildTextSprite("Question", root, new Vector3(0, 220, -1), UI, "Rate this game?");
 		string[] answers = { "Yes", "Not Now", "No" };
 		for (int i = 0; i < answers.Length; i++)
 		{
-			GameObject button = Button(answers[i], root, new Vector3(0, 80 - 135 * i, -2), 420, 110, 0);
+			GameObject button = Button(answers[i], root, new Vector3(0, 80 - 135 * i, -2), 420, 110, UI);
 			button.AddComponent<RateButton>().text = answers[i];
 		}
 		return root;

@@ -103,6 +103,19 @@ public class MenuRules {
 		Assert.True(screen.newHighscore.renderer.enabled);
 	}
 
+	[Fact]
+	public void RatingPromptAfterLevel12FitsTheZoomedLevelView() {
+		T.Level(0, 11);
+		foreach (string c in new[] { "tap 100 300", "wait 3", "tap 900 500", "wait 2", "tap 950 -250", "wait 8" }) GameHost.Run(c);
+		Assert.True(RateOurGame.ShowingRateScreen);
+		Assert.True(Camera.main.orthographicSize < 250); // zoomed in on the bug
+		foreach (string name in new[] { "Question", "Yes", "Not Now", "No" }) {
+			GameObject go = GameObject.Find(name);
+			Camera cam = go.layer == 14 ? UICamera.uiCamera : Camera.main; // the camera that draws it
+			Assert.InRange(go.transform.position.y - cam.transform.position.y, 60 - cam.orthographicSize, cam.orthographicSize - 60);
+		}
+	}
+
 	// Due on this app run: RateOurGame.Start set the flag that the main menu asks with.
 	static bool Due() { return MainMenu.ShowRatingAfterGame; }
 
