@@ -57,11 +57,8 @@ public class JobTests {
 		Assert.True(Music().isPlaying);
 
 		// The GUITexture logo loads the main menu when it has faded out.
-		Run("load debug");
-		GameObject logo = new GameObject("Logo", typeof(GUITexture));
-		logo.AddComponent<LeaderFade>().leader = logo.GetComponent<GUITexture>();
-		GameHost.Wait(3f);
-		Assert.Equal("debug", Application.loadedLevelName);
+		Run("load intro", "wait 3");
+		Assert.Equal("intro", Application.loadedLevelName);
 		GameHost.Wait(1f);
 		Assert.Equal("mainmenu", Application.loadedLevelName);
 	}

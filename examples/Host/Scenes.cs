@@ -13,10 +13,11 @@ public static class Scenes {
 	/// <summary>
 	/// The scenes a typed "load" may start.
 	/// </summary>
-	public static readonly string[] Names = { "startup", "mainmenu", LEVEL, "debug" };
+	public static readonly string[] Names = { "startup", "intro", "mainmenu", LEVEL, "debug" };
 
 	public static void Register() {
 		Engine.RegisterScene( "startup", Startup );
+		Engine.RegisterScene( "intro", IntroScene );
 		Engine.RegisterScene( "mainmenu", MainMenuScene );
 		Engine.RegisterScene( LEVEL, LevelScene );
 		Engine.RegisterScene( "debug", DebugScene );
@@ -44,6 +45,14 @@ public static class Scenes {
 		GameObject rate = new GameObject( "RateOurGame" );
 		rate.AddComponent< RateOurGame >();
 		rate.AddComponent< RotateView >();
+	}
+
+	/// <summary>
+	/// The GUITexture intro logo: LeaderFade fades it and then loads the main menu.
+	/// </summary>
+	static void IntroScene() {
+		GameObject logo = new GameObject( "Logo", typeof( GUITexture ) );
+		logo.AddComponent< LeaderFade >().leader = logo.GetComponent< GUITexture >();
 	}
 
 	static void MainMenuScene() {

@@ -11,8 +11,8 @@ using UnityEngine;
 /// sounds, links and prints since the last show.
 /// </summary>
 public static class Show {
-	// Still art of the scenes whose showing matters (title, social buttons, prompt, intro logo).
-	static readonly string[] art = { "Leader", "Title", "TitleHD", "TitleLite", "TitleHDLite", "TitleSmall", "GCButton", "FBButton", "TWButton", "FollowUs", "Privolix", "giftizButton", "TapToStart" };
+	// Still art of the scenes whose showing matters (title, social buttons, prompt, intro logos).
+	static readonly string[] art = { "Leader", "Logo", "Title", "TitleHD", "TitleLite", "TitleHDLite", "TitleSmall", "GCButton", "FBButton", "TWButton", "FollowUs", "Privolix", "giftizButton", "TapToStart" };
 
 	static readonly Dictionary<AudioSource, int> heard = new Dictionary<AudioSource, int>( ReferenceEqualityComparer.Instance );
 	static readonly List<string> sounds = new List<string>();
@@ -87,8 +87,10 @@ public static class Show {
 		foreach (string name in art) {
 			GameObject go = GameObject.Find( name );
 			Sprite sprite = go ? go.GetComponent<Sprite>() : null;
-			if (sprite && ActiveInHierarchy( go )) {
-				arts.Add( name + (sprite.color.a < 1 ? " (alpha " + Num( sprite.color.a, "0.00" ) + ")" : "") );
+			GUITexture logo = go ? go.GetComponent<GUITexture>() : null;
+			if ((sprite || logo) && ActiveInHierarchy( go )) {
+				float alpha = sprite ? sprite.color.a : logo.color.a;
+				arts.Add( name + (alpha < 1 ? " (alpha " + Num( alpha, "0.00" ) + ")" : "") );
 			}
 		}
 		if (arts.Count > 0) {
