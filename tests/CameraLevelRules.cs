@@ -70,7 +70,7 @@ public class CameraLevelRules {
 		Assert.Equal(new Vector2(6, 2), new Vector2(ground.localScaleX, ground.localScaleY));
 		Assert.True(GameObject.Find("BigBush").isStatic);
 		Assert.Equal(3, Star.numStars);
-		Assert.Equal(1, AnchorPoint.numFlowers);
+		Assert.Equal(2, AnchorPoint.numFlowers);
 		Assert.Equal("1-1", GameObject.Find("LevelName").GetComponent<TextSprite>().Text);
 
 		T.Level(1, 3); // mystic_level_4

@@ -174,7 +174,8 @@ public class JobTests {
 		Swing swing = PlayOneOne();
 		Assert.Equal(Swing.State.CATCH_BUG, swing.GetState);
 		Assert.Equal(0, Star.numStars);
-		Assert.InRange(P31Prefs.GetInt(Objective.GetLevelString(0, 0)), 3001, 5000);
+		int stored = (int)(3100 + (1 - Objective.GetCurrentTime() / 60) * 2000); // 3 stars, the flower left, time
+		Assert.Equal(stored, P31Prefs.GetInt(Objective.GetLevelString(0, 0)));
 		Assert.True(HudManager.MenuActive);
 		Assert.NotNull(T.Find<ScoreScreen>());
 	}
@@ -218,8 +219,9 @@ public class JobTests {
 		}
 		Assert.Equal("Excellent!", screen.title.GetComponent<TextSprite>().Text);
 		Assert.True(screen.star1.active && screen.star2.active && screen.star3.active);
-		Assert.Contains("3000", shown); // star bonus; the flower is used up
-		int total = (int)(3000 + (1 - Objective.GetCurrentTime() / 60) * 2000);
+		Assert.Contains("3000", shown); // star bonus
+		Assert.Contains("3100", shown); // + the flower that was not used
+		int total = (int)(3100 + (1 - Objective.GetCurrentTime() / 60) * 2000);
 		Assert.InRange(int.Parse(score.Text), total - 1, total); // + time bonus
 		Assert.True(screen.totalscore.active);
 		Assert.False(screen.newHighscore.renderer.enabled);

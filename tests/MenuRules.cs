@@ -25,7 +25,7 @@ public class MenuRules {
 		Objective.StoreLevelResult();
 		Assert.True(Objective.NewHighscore); // first result
 		int first = PlayerPrefs.GetInt("level_0_0");
-		Assert.InRange(first, 2000, 2100); // 1 flower, ~0.5 s, no star
+		Assert.InRange(first, 2100, 2200); // 2 flowers, ~0.5 s, no star
 
 		// Same run 40 s later scores less: kept as it was.
 		T.SetStatic(typeof(LevelLoader), "startTime", Time.time - 40);
@@ -94,7 +94,7 @@ public class MenuRules {
 			if (shown.Count == 0 || shown[shown.Count - 1] != score.Text) shown.Add(score.Text);
 		}
 		Assert.Contains("1000", shown);  // 1 star
-		Assert.Contains("1100", shown);  // + 1 flower
+		Assert.Contains("1200", shown);  // + 2 flowers
 		Assert.InRange(int.Parse(score.Text), total - 1, total); // + time bonus
 		Assert.True(total > 3000);
 		Assert.Equal("Reasonable", screen.title.GetComponent<TextSprite>().Text);
