@@ -3,8 +3,10 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// One test a job of DESIGN.md (1 to 15), from the host's start through its scenes, the prefabs and
-/// typed commands; results are read from the game's objects.
+/// One test a job of the game (1 to 15: start, intro, menus, options, level select, level file, swing,
+/// zoom, score screen, pause, rating prompt, effects, screen corners, hint and clouds, debug scene),
+/// from the host's start through its scenes, the prefabs and typed commands; results are read from the
+/// game's objects.
 /// </summary>
 public class JobTests {
 	static void Run(params string[] commands) {

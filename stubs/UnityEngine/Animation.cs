@@ -72,11 +72,6 @@ namespace UnityEngine {
 			foreach (AnimationState s in states) { s.enabled = false; s.time = 0f; }
 		}
 
-		public void Stop(string name) {
-			AnimationState s = this[name];
-			if (s != null) { s.enabled = false; s.time = 0f; }
-		}
-
 		internal override void Tick(float deltaTime) {
 			if (!enabled || !gameObject.active) return;
 			foreach (AnimationState s in states) {

@@ -23,7 +23,6 @@ namespace UnityEngine {
 
 	public class TextAsset : Object {
 		string content;
-		public TextAsset() { }
 		internal TextAsset(string text) { content = text; }
 		public string text { get { return content; } }
 	}
@@ -37,11 +36,6 @@ namespace UnityEngine {
 			Object asset = Engine.LoadPrefab(path) ?? LoadFile(path);
 			if (asset != null) Engine.loaded[path] = asset;
 			return asset;
-		}
-
-		public static Object Load(string path, Type type) {
-			Object asset = Load(path);
-			return asset != null && type.IsInstanceOfType(asset) ? asset : null;
 		}
 
 		static Object LoadFile(string path) {
@@ -140,9 +134,6 @@ namespace UnityEngine {
 	// Log lines go to Engine.Output; drawing calls do nothing.
 	public static class Debug {
 		public static void Log(object message) { Engine.Output.Add(message == null ? "Null" : message.ToString()); }
-		public static void LogWarning(object message) { Log(message); }
-		public static void LogError(object message) { Log(message); }
 		public static void DrawLine(Vector3 start, Vector3 end) { }
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
 	}
 }

@@ -7,10 +7,6 @@ namespace UnityEngine {
 
 		public bool orthographic = true;
 		public float orthographicSize = 5f;
-		public float depth;
-		public int cullingMask = -1;
-		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
-		public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
 
 		internal override void Register() { all.Add(this); }
 
@@ -35,6 +31,4 @@ namespace UnityEngine {
 			return ViewportToWorldPoint(new Vector3(s.x / Screen.width, s.y / Screen.height, s.z));
 		}
 	}
-
-	public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
 }

@@ -13,8 +13,6 @@ namespace UnityEngine {
 		public int layer;
 		public bool isStatic;
 
-		public GameObject() : this("New Game Object") { }
-
 		public GameObject(string name) : this(name, true) { }
 
 		public GameObject(string name, params Type[] components) : this(name, true) {
@@ -72,8 +70,7 @@ namespace UnityEngine {
 
 		public Component AddComponent(Type type) {
 			foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (Type r in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-					if (r != null && GetComponent(r) == null) AddComponent(r);
+				if (GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
 			Component c = (Component)Activator.CreateInstance(type, true);
 			Attach(c);
 			if (!isAsset && Engine.sceneBuilds == 0 && activeSelf) { if (c is MonoBehaviour b) b.Wake(); else c.Activated(); }
@@ -139,7 +136,6 @@ namespace UnityEngine {
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
-		public Collider collider { get { return GetComponent<Collider>(); } }
 
 		// Calls the method on every MonoBehaviour of this object that has it; inactive objects get no messages.
 		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) {
@@ -150,8 +146,6 @@ namespace UnityEngine {
 			if (!received && options == SendMessageOptions.RequireReceiver)
 				Engine.Output.Add("SendMessage " + methodName + " has no receiver!");
 		}
-
-		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 
 		// The first active scene object with this name, or a path from a root ("a/b").
 		public static GameObject Find(string name) {

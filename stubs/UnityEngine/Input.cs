@@ -29,7 +29,7 @@ namespace UnityEngine {
 	public static class Input {
 		static Vector3 mouse;
 		static readonly Dictionary<string, bool> buttons = new Dictionary<string, bool>(), lastButtons = new Dictionary<string, bool>();
-		static readonly HashSet<string> buttonsDown = new HashSet<string>(), buttonsUp = new HashSet<string>();
+		static readonly HashSet<string> buttonsUp = new HashSet<string>();
 		static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 		static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
 
@@ -53,16 +53,14 @@ namespace UnityEngine {
 		}
 
 		public static bool GetButton(string name) { return buttons.TryGetValue(name, out bool down) && down; }
-		public static bool GetButtonDown(string name) { return buttonsDown.Contains(name); }
 		public static bool GetButtonUp(string name) { return buttonsUp.Contains(name); }
 		public static bool GetKey(KeyCode key) { return keys.Contains(key); }
 
 		// Edges: what changed since the last frame.
 		internal static void BeginFrame() {
-			buttonsDown.Clear(); buttonsUp.Clear();
+			buttonsUp.Clear();
 			foreach (KeyValuePair<string, bool> b in buttons) {
 				bool was = lastButtons.TryGetValue(b.Key, out bool w) && w;
-				if (b.Value && !was) buttonsDown.Add(b.Key);
 				if (!b.Value && was) buttonsUp.Add(b.Key);
 			}
 			lastButtons.Clear();
@@ -73,7 +71,7 @@ namespace UnityEngine {
 
 		internal static void Reset() {
 			mouse = Vector3.zero;
-			buttons.Clear(); lastButtons.Clear(); buttonsDown.Clear(); buttonsUp.Clear(); axes.Clear();
+			buttons.Clear(); lastButtons.Clear(); buttonsUp.Clear(); axes.Clear();
 			keys.Clear();
 			touches = new List<Touch>();
 			acceleration = Vector3.zero;
@@ -83,20 +81,11 @@ namespace UnityEngine {
 
 	public struct Touch {
 		public Vector2 position { get; set; }
-		public Vector2 deltaPosition { get; set; }
-		public TouchPhase phase { get; set; }
 	}
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum DeviceOrientation { Unknown, LandscapeLeft = 3, LandscapeRight = 4 }
 
-	public enum DeviceOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, FaceUp, FaceDown }
-
-	public enum KeyCode {
-		None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		UpArrow = 273, DownArrow, RightArrow, LeftArrow, Menu = 319, Mouse0 = 323, Mouse1, Mouse2
-	}
+	public enum KeyCode { Escape = 27 }
 
 	public static class Screen {
 		public static int width = 1024;
@@ -105,5 +94,5 @@ namespace UnityEngine {
 		public static bool autorotateToPortrait, autorotateToPortraitUpsideDown, autorotateToLandscapeLeft, autorotateToLandscapeRight;
 	}
 
-	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
+	public enum ScreenOrientation { LandscapeLeft = 3, LandscapeRight = 4 }
 }

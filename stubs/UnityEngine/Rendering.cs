@@ -112,14 +112,6 @@ namespace UnityEngine {
 
 	public class ParticleSystem : Component {
 		public bool enableEmission = true;
-		public bool playOnAwake = true;
-		bool playing;
-
-		public bool isPlaying { get { return playing; } }
-		public void Play() { playing = true; }
-		public void Stop() { playing = false; }
-
-		internal override void Activated() { if (playOnAwake) playing = true; }
 	}
 
 	public class ParticleSystemRenderer : Renderer { }

@@ -33,18 +33,7 @@ namespace UnityEngine {
 		}
 
 		public Transform root { get { return ReferenceEquals(parentTransform, null) ? this : parentTransform.root; } }
-		public int childCount { get { return children.Count; } }
-		public Transform GetChild(int index) { return children[index]; }
 		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
-
-		public Transform Find(string name) {
-			Transform t = this;
-			foreach (string part in name.Split('/')) {
-				t = t.children.Find(c => c.name == part);
-				if (ReferenceEquals(t, null)) return null;
-			}
-			return t;
-		}
 
 		public Vector3 position {
 			get { return ReferenceEquals(parentTransform, null) ? localPosition : parentTransform.TransformPoint(localPosition); }
@@ -59,11 +48,6 @@ namespace UnityEngine {
 		public Vector3 eulerAngles {
 			get { return rotation.eulerAngles; }
 			set { rotation = Quaternion.Euler(value); }
-		}
-
-		public Vector3 localEulerAngles {
-			get { return localRotation.eulerAngles; }
-			set { localRotation = Quaternion.Euler(value); }
 		}
 
 		// The world scale, ignoring rotation between levels.
@@ -122,19 +106,10 @@ namespace UnityEngine {
 
 		public void Rotate(float x, float y, float z, Space relativeTo = Space.Self) { Rotate(new Vector3(x, y, z), relativeTo); }
 
-		public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self) {
-			if (relativeTo == Space.Self) localRotation = localRotation * Quaternion.AngleAxis(angle, axis);
-			else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
-		}
-
 		public void Translate(Vector3 translation, Space relativeTo = Space.Self) {
 			position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
 		}
 
 		public void Translate(float x, float y, float z, Space relativeTo = Space.Self) { Translate(new Vector3(x, y, z), relativeTo); }
-
-		public void Translate(Vector3 translation, Transform relativeTo) {
-			position += ReferenceEquals(relativeTo, null) ? translation : relativeTo.TransformDirection(translation);
-		}
 	}
 }
