@@ -337,7 +337,23 @@ public static class LevelPieces
 		ground.Grass = Resources.Load("LevelPieces/Grass");
 		ground.BigBrush = Resources.Load("LevelPieces/BigBush");
 		ground.SmallBrush = Resources.Load("LevelPieces/SmallBush");
+		// The edge strips and corners that GroundRect builds and places; the strips draw the ground's material.
+		ground.left = Edge("Left", root);
+		ground.bottom = Edge("Bottom", root);
+		ground.right = Edge("Right", root);
+		ground.leftCorner = Child("LeftCorner", root, Vector3.zero);
+		AddSprite(ground.leftCorner, 64, 64);
+		ground.rightCorner = Child("RightCorner", root, Vector3.zero);
+		AddSprite(ground.rightCorner, 64, 64);
 		return root;
+	}
+
+	static GameObject Edge(string name, GameObject ground)
+	{
+		GameObject go = Child(name, ground, Vector3.zero);
+		go.AddComponent<MeshFilter>();
+		go.AddComponent<MeshRenderer>().sharedMaterial = ground.renderer.sharedMaterial;
+		return go;
 	}
 
 	static GameObject BuildFlower(AnchorPoint.AnchorType type, GroundRect.GroundColor color)

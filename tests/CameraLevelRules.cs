@@ -81,4 +81,32 @@ public class CameraLevelRules {
 		Assert.Equal(Vector3.zero, hint.center);
 		Assert.Equal("2-4", GameObject.Find("LevelName").GetComponent<TextSprite>().Text);
 	}
+
+	[Fact]
+	public void GroundBuildsItsEdgesAndTheMenuGroundScrollsWithinItself() {
+		T.Level(0, 0);
+		GroundRect ground = T.Find<GroundRect>();
+		foreach (GameObject edge in new GameObject[] { ground.left, ground.bottom, ground.right })
+			Assert.NotEmpty(edge.GetComponent<MeshFilter>().sharedMesh.vertices);
+		// The corners sit at the bottom corners, 15 inward.
+		Assert.Equal(new Vector3(ground.localScaleX * 50 - 15, -ground.localScaleY * 50, -1), ground.rightCorner.transform.localPosition);
+		Assert.Equal(new Vector3(15 - ground.localScaleX * 50, -ground.localScaleY * 50, -1), ground.leftCorner.transform.localPosition);
+
+		// The menu's ground (300 wide, 0.25 a second) scrolls its texture and grass; the grass wraps round.
+		T.Start();
+		GameHost.Wait(0.5f);
+		ground = T.Find<GroundRect>();
+		Material material = ground.renderer.sharedMaterial;
+		Transform grass = System.Array.Find(ground.GetComponentsInChildren<Transform>(), t => t.name.StartsWith("Grass"));
+		float offset = material.mainTextureOffset.x, x = grass.position.x, left = ground.transform.position.x - 150;
+		bool wrapped = false;
+		for (int i = 0; i < 420; i++) {
+			GameHost.Step();
+			Assert.InRange(grass.position.x, left, left + 300);
+			wrapped |= grass.position.x > x;
+			x = grass.position.x;
+			if (i == 59) Assert.Equal(offset + 0.25f, material.mainTextureOffset.x, 3);
+		}
+		Assert.True(wrapped);
+	}
 }

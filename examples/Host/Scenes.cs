@@ -54,6 +54,11 @@ public static class Scenes {
 		GameObject cham = (GameObject)Object.Instantiate( Resources.Load( "Host/Chameleon" ) );
 		cham.name = "Chameleon";
 		cham.transform.position = new Vector3( -300, -200, 0 );
+		// It stands on a ground piece whose texture and grass scroll under it (drawn behind the menu).
+		GameObject ground = Hud( "LevelPieces/GroundGreen", "Ground" );
+		ground.transform.position = new Vector3( -300, -314, 0 );
+		ground.transform.localScale = new Vector3( 3, 1, 1 );
+		ground.GetComponent< GroundRect >().scrollSpeed = 0.25f;
 
 		// The menu's music; MainMenu and IntroOver start it, so it does not play on its own.
 		GameObject music = (GameObject)Object.Instantiate( Resources.Load( "Prefabs/GameMusic" ) );

@@ -136,6 +136,10 @@ public static class Show {
 	// The level's state: name, chameleon, stars, flowers, paint, bug, camera.
 	static void Level( StringBuilder s ) {
 		if (Application.loadedLevelName != Scenes.LEVEL) {
+			// The main menu's scrolling ground.
+			if (Application.loadedLevelName == "mainmenu") {
+				Scenery( s );
+			}
 			return;
 		}
 		Swing swing = UnityEngine.Object.FindObjectOfType( typeof( Swing ) ) as Swing;
@@ -183,7 +187,14 @@ public static class Show {
 		if (grounds.Count > 0) {
 			int grass = grounds.Sum( g => g.GetComponentsInChildren<Transform>().Count( t => t.name.StartsWith( "Grass" ) ) );
 			int bushes = Find<FixBushes>().Count;
-			parts.Add( "ground " + grounds.Count + " (grass " + grass + ", bushes " + bushes + ")" );
+			// Edge strips with a built mesh, corners moved to the ground's bottom corners; a scrolling
+			// ground's texture offset and its first grass tuft, which scrolls and wraps round.
+			int edges = grounds.Sum( g => new GameObject[] { g.left, g.bottom, g.right }.Count( e => e && e.GetComponent<MeshFilter>().sharedMesh ) );
+			int corners = grounds.Sum( g => new GameObject[] { g.leftCorner, g.rightCorner }.Count( c => c && c.transform.localPosition != Vector3.zero ) );
+			GroundRect scrolling = grounds.FirstOrDefault( g => g.scrollSpeed != 0 );
+			Transform prop = scrolling ? scrolling.GetComponentsInChildren<Transform>().FirstOrDefault( t => t.name.StartsWith( "Grass" ) ) : null;
+			string scroll = scrolling ? ", scroll offset " + Num( scrolling.renderer.sharedMaterial.mainTextureOffset.x, "0.00" ) + (prop ? ", grass x " + Num( prop.position.x, "0" ) : "") : "";
+			parts.Add( "ground " + grounds.Count + " (grass " + grass + ", bushes " + bushes + ", edges " + edges + ", corners " + corners + scroll + ")" );
 		}
 		List<ScrollAround> clouds = Find<ScrollAround>();
 		if (clouds.Count > 0) {
