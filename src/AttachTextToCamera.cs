@@ -61,8 +61,8 @@ public class AttachTextToCamera : MonoBehaviour {
 			return;
 		
         Vector3 origin = Vector3.zero;
-		// Only bottom corners, top right and centre are handled; any other side leaves the origin
-		// at the world zero point with only the offset added.
+		// Only the corners and centre are handled; any other side leaves the origin at the world
+		// zero point with only the offset added.
 		switch (side) {
         	case Attachment.BOTTOM_LEFT:
 				origin = (UICamera.uiCamera.ViewportToWorldPoint(Vector3.zero));
@@ -76,6 +76,12 @@ public class AttachTextToCamera : MonoBehaviour {
 				origin = (UICamera.uiCamera.ViewportToWorldPoint(Vector3.right));
 				origin.x -= sprite.width * 0.5f;
 				origin.y += sprite.height * 0.5f;
+				origin.z += 10;
+				break;
+	        case Attachment.TOP_LEFT:
+				origin = (UICamera.uiCamera.ViewportToWorldPoint(Vector3.up));
+				origin.x += sprite.width * 0.5f;
+				origin.y -= sprite.height * 0.5f;
 				origin.z += 10;
 				break;
 	        case Attachment.TOP_RIGHT:

@@ -135,6 +135,20 @@ public class AttachToCamera : MonoBehaviour {
             origin.x -= width * 0.5f;
             origin.z += 10;
             break;
+
+        case Attachment.TOP_LEFT:
+            origin = MainCamera.ViewportToWorldPoint(Vector3.up);
+            origin.x += width * 0.5f;
+            origin.y -= height * 0.5f;
+            origin.z += 10;
+            break;
+
+        case Attachment.TOP_RIGHT:
+            origin = MainCamera.ViewportToWorldPoint(Vector3.right + Vector3.up);
+            origin.x -= width * 0.5f;
+            origin.y -= height * 0.5f;
+            origin.z += 10;
+            break;
         }
         
 		origin.x += offset.x;

@@ -205,6 +205,8 @@ public class AudioManager : MonoBehaviour{
 		singleton.audio.volume = volume == -1 ? Volumes[((int)soundIndex)]:volume;
 
 		singleton.audio.loop = false;
+		// A pitched play may have left the shared source off its normal pitch.
+		singleton.audio.pitch = 1;
 		singleton.audio.clip = singleton.soundArray[(int)soundIndex];
 		singleton.audio.Play();
 
@@ -238,6 +240,7 @@ public class AudioManager : MonoBehaviour{
 		singleton.audio.volume = Volumes[((int)soundIndex)];
 		
 		singleton.audio.loop = false;
+		singleton.audio.pitch = 1;
 		singleton.audio.clip = singleton.soundArray[(int)soundIndex];
 		singleton.audio.Play();
 

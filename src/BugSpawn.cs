@@ -69,7 +69,7 @@ public class BugSpawn : Eatable, IPausable{
 		MeshRenderer mr = go.GetComponent<MeshRenderer>();
 		// Huge bounds keep the invisible triangle from being culled, so its material stays in use.
 		mr.bounds.SetMinMax(new Vector3(-10000,-10000,-10000), new Vector3(10000,10000,10000));
-		m.bounds.SetMinMax(new Vector3(-10000,-10000,-10000), new Vector3(10000,10000,10000));
+		m.bounds = new Bounds(Vector3.zero, new Vector3(20000,20000,20000));
 		
 		mr.sharedMaterial = mat;
 	}
@@ -173,8 +173,8 @@ public class BugSpawn : Eatable, IPausable{
 
 	public void OnPause()
 	{
-		// Velocity is stored only when non-zero, so a resume after a pause at rest keeps the
-		// earlier value.
+		// Velocity is stored only when non-zero, so pausing twice keeps the stored value; resume
+		// clears it.
 		if(rigidbody.velocity != Vector3.zero)
 		{
 			OldVelocity = rigidbody.velocity;
@@ -187,6 +187,7 @@ public class BugSpawn : Eatable, IPausable{
 		if(OldVelocity != Vector3.zero)
 		{
 			rigidbody.velocity = OldVelocity;
+			OldVelocity = Vector3.zero;
 		}
 	}
 	

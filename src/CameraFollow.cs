@@ -192,9 +192,8 @@ public class CameraFollow : MonoBehaviour {
 		minOrthoSize = 200;
 		maxOrthoSize = MAX_IPHONE_ORTHOSIZE;
 		if (DisplayMetricsAndroid.DensityDPI != 0) {
-			// Scale the cap by screen density in 160 dpi steps; integer division makes densities
-			// under 160 divide by zero.
-			maxOrthoSize = Screen.height / (DisplayMetricsAndroid.DensityDPI / 160); 
+			// Scale the cap by screen density over the 160 dpi baseline.
+			maxOrthoSize = Screen.height / (DisplayMetricsAndroid.DensityDPI / 160f); 
 		}
 		if(maxOrthoSize > realMaxOrthoSize)
 			maxOrthoSize = realMaxOrthoSize;
@@ -363,8 +362,8 @@ public class CameraFollow : MonoBehaviour {
 		   (ZoomedToMax || StartUp))
 			return;
 
-		// Clears only lists 0 to 6; list 7 keeps its earlier thorn points.
-		for(int i = 0; i < priorities;i++)
+		// Clears every list, 0 to 7 (the thorns), before it is filled again.
+		for(int i = 0; i <= priorities;i++)
 		{
 			if(points[i] != null)
 			{
@@ -617,7 +616,7 @@ public class CameraFollow : MonoBehaviour {
 		   (ZoomedToMax || StartUp))
 			return;
 
-		for(int i = 0; i < priorities;i++)
+		for(int i = 0; i <= priorities;i++)
 		{
 			if(points[i] != null)
 			{
@@ -755,7 +754,7 @@ public class CameraFollow : MonoBehaviour {
 		if(ZoomedToMax || StartUp)
 			return;
 
-		for(int i = 0; i < priorities;i++)
+		for(int i = 0; i <= priorities;i++)
 		{
 			if(points[i] != null)
 			{

@@ -162,7 +162,7 @@ public class Chameleon : MonoBehaviour {
 		go.AddComponent("MeshFilter");
 		go.AddComponent("MeshRenderer");
 		MeshFilter mr = (MeshFilter)go.GetComponent(typeof(MeshFilter));
-		m.bounds.SetMinMax( new Vector3(-10000, -10000, -10000), new Vector3(10000, 10000, 10000) );
+		m.bounds = new Bounds( Vector3.zero, new Vector3(20000, 20000, 20000) );
 		mr.mesh = m;
 		MeshRenderer sm = (MeshRenderer)go.GetComponent(typeof(MeshRenderer));
 		sm.bounds.SetMinMax( new Vector3(-10000, -10000, -10000), new Vector3(10000, 10000, 10000) );

@@ -128,7 +128,8 @@ public class FontRect : MonoBehaviour
 
         // *** MESH *** //
 
-        mesh = GetComponent<MeshFilter>().sharedMesh;
+        if (mesh == null)
+            mesh = GetComponent<MeshFilter>().sharedMesh;
         
         if (mesh == null)
             mesh = new Mesh();

@@ -479,13 +479,12 @@ public class GroundRect : MonoBehaviour
         List<Vector2> positions = new List<Vector2>();
 
         while (true) {            
-            // currX starts as an offset from xleft but is then assigned an absolute x, so later
-            // positions build on that absolute value.
+            // currX is the offset from xleft, so the stop test compares it with the group width.
             float spawnX = xleft + currX;
             //Random start position, offseting a little to the left/right
             float stepOffset = UnityEngine.Random.Range(-50f, 0f);                
             spawnX += stepOffset;
-            currX = spawnX;
+            currX = spawnX - xleft;
 
             positions.Add(new Vector2(spawnX, y));
 
@@ -502,9 +501,9 @@ public class GroundRect : MonoBehaviour
             Object Brush = UnityEngine.Random.Range(0.0f, 1.0f) < 0.5f ? BigBrush : SmallBrush;
             Transform mine = (Instantiate(Brush, new Vector3(base.transform.position.x-base.transform.localScale.x * EDGE_MARGIN_BRUSH + pos.x, pos.y + 15, base.transform.position.z+6), Quaternion.identity) as GameObject).transform;
             float randGrowth = UnityEngine.Random.Range(1.0f, MAX_BUSH_GROWTH);
-            mine.localScale = mine.localScale*UnityEngine.Random.Range(1.0f, 2.0f);
-            // Each bush is moved up by 15 units for every unit of randGrowth over one; this value
-            // is drawn apart from the scale used on the line above.
+            mine.localScale = mine.localScale*randGrowth;
+            // Each bush is moved up by 15 units for every unit of randGrowth over one, so a bigger
+            // bush is lifted more.
             mine.position = mine.position + Vector3.up*15*(randGrowth-1);
             mine.rotation = Quaternion.Euler(0, 0, UnityEngine.Random.Range(-10f, 10f));
             string name = mine.gameObject.name;

@@ -67,8 +67,7 @@ public static class HudManager {
 	}
 	
 	static Menu FindMenu( System.Type type ) {
-		// Menus whose objects are gone are dropped here: the subclasses' own OnDestroy hides
-		// Menu's, so they seldom unregister themselves.
+		// Menus whose objects are gone are dropped here.
 		menus.RemoveAll( m => m == null );
 		Menu found = null;
 		// The latest registered menu of that type wins.

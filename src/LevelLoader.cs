@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// Loads levels from text files of placed pieces and moves to the next level or back to the menu.
@@ -308,28 +309,28 @@ public class LevelLoader : MonoBehaviour
 	        // counter walks the fields in order, so the extra blocks below must be read in this
 	        // order.
 	        GameObject loaded = (GameObject)Instantiate(Resources.Load("LevelPieces/"+commands[counter++]), 
-	            new Vector3(float.Parse(commands[counter++]), 
-	                float.Parse(commands[counter++]), 
-	                float.Parse(commands[counter++])),
-	            Quaternion.Euler(float.Parse(commands[counter++]), 
-	                float.Parse(commands[counter++]), 
-	                float.Parse(commands[counter++])));
+	            new Vector3(float.Parse(commands[counter++], CultureInfo.InvariantCulture), 
+	                float.Parse(commands[counter++], CultureInfo.InvariantCulture), 
+	                float.Parse(commands[counter++], CultureInfo.InvariantCulture)),
+	            Quaternion.Euler(float.Parse(commands[counter++], CultureInfo.InvariantCulture), 
+	                float.Parse(commands[counter++], CultureInfo.InvariantCulture), 
+	                float.Parse(commands[counter++], CultureInfo.InvariantCulture)));
 	                
-	        loaded.transform.localScale = new Vector3(float.Parse(commands[counter++]), 
-	            float.Parse(commands[counter++]), 
-	            float.Parse(commands[counter++]));
+	        loaded.transform.localScale = new Vector3(float.Parse(commands[counter++], CultureInfo.InvariantCulture), 
+	            float.Parse(commands[counter++], CultureInfo.InvariantCulture), 
+	            float.Parse(commands[counter++], CultureInfo.InvariantCulture));
 	            
 	        if(commands[0] == "Camera")
 	        {
 	            CameraFollow cf = loaded.GetComponent<CameraFollow>();
-	            cf.XMIN = float.Parse(commands[counter++]);
-	            cf.XMAX = float.Parse(commands[counter++]);
-	            cf.YMIN = float.Parse(commands[counter++]);
-	            cf.YMAX = float.Parse(commands[counter++]);
-	            cf.xViewMin = float.Parse(commands[counter++]);
-	            cf.xViewMax = float.Parse(commands[counter++]);
-	            cf.yViewMin = float.Parse(commands[counter++]);
-	            cf.yViewMax = float.Parse(commands[counter++]);
+	            cf.XMIN = float.Parse(commands[counter++], CultureInfo.InvariantCulture);
+	            cf.XMAX = float.Parse(commands[counter++], CultureInfo.InvariantCulture);
+	            cf.YMIN = float.Parse(commands[counter++], CultureInfo.InvariantCulture);
+	            cf.YMAX = float.Parse(commands[counter++], CultureInfo.InvariantCulture);
+	            cf.xViewMin = float.Parse(commands[counter++], CultureInfo.InvariantCulture);
+	            cf.xViewMax = float.Parse(commands[counter++], CultureInfo.InvariantCulture);
+	            cf.yViewMin = float.Parse(commands[counter++], CultureInfo.InvariantCulture);
+	            cf.yViewMax = float.Parse(commands[counter++], CultureInfo.InvariantCulture);
 	            
 	            // Optional trailing fields are read only if present, keeping shorter older lines
 	            // loadable.
@@ -339,13 +340,13 @@ public class LevelLoader : MonoBehaviour
 
 	        if(loaded.GetComponent<Parralax>() != null && counter < commands.Length)
 	        {
-	            loaded.GetComponent<Parralax>().parralaxModifier = float.Parse(commands[counter++]);
+	            loaded.GetComponent<Parralax>().parralaxModifier = float.Parse(commands[counter++], CultureInfo.InvariantCulture);
 	        } 
 	        
 	        if(loaded.GetComponent<SwingBall>() != null && counter < commands.Length)
 	        {
-	            loaded.GetComponent<SwingBall>().anchorOffset = new Vector3(float.Parse(commands[counter++]),
-	                float.Parse(commands[counter++]), float.Parse(commands[counter++]));
+	            loaded.GetComponent<SwingBall>().anchorOffset = new Vector3(float.Parse(commands[counter++], CultureInfo.InvariantCulture),
+	                float.Parse(commands[counter++], CultureInfo.InvariantCulture), float.Parse(commands[counter++], CultureInfo.InvariantCulture));
 	        }
 	        
 	        if(loaded.GetComponent<TextSprite>() != null)
@@ -355,25 +356,25 @@ public class LevelLoader : MonoBehaviour
 	            loaded.GetComponent<TextSprite>().Center = !(int.Parse(commands[counter++]) == 0);
 	            
 	            if(counter < commands.Length)
-	                loaded.GetComponent<TextSprite>().Scale = float.Parse(commands[counter++]);
+	                loaded.GetComponent<TextSprite>().Scale = float.Parse(commands[counter++], CultureInfo.InvariantCulture);
 	        }
 	        
 	        if(loaded.GetComponent<TutorialArrow>() != null)
 	        {
-	            loaded.GetComponent<TutorialArrow>().distance = float.Parse(commands[counter++]);
-	            loaded.GetComponent<TutorialArrow>().speed = float.Parse(commands[counter++]);
+	            loaded.GetComponent<TutorialArrow>().distance = float.Parse(commands[counter++], CultureInfo.InvariantCulture);
+	            loaded.GetComponent<TutorialArrow>().speed = float.Parse(commands[counter++], CultureInfo.InvariantCulture);
 	        }
 	        
 	        if(loaded.GetComponent<EnableOnTrigger>() != null)
 	        {
 	            BoxCollider bc = loaded.GetComponent<BoxCollider>();
-	            bc.size = new Vector3(float.Parse(commands[counter++]),
-	                float.Parse(commands[counter++]),
-	                float.Parse(commands[counter++]));
+	            bc.size = new Vector3(float.Parse(commands[counter++], CultureInfo.InvariantCulture),
+	                float.Parse(commands[counter++], CultureInfo.InvariantCulture),
+	                float.Parse(commands[counter++], CultureInfo.InvariantCulture));
 	                
-	            bc.center = new Vector3(float.Parse(commands[counter++]),
-	                float.Parse(commands[counter++]),
-	                float.Parse(commands[counter++]));
+	            bc.center = new Vector3(float.Parse(commands[counter++], CultureInfo.InvariantCulture),
+	                float.Parse(commands[counter++], CultureInfo.InvariantCulture),
+	                float.Parse(commands[counter++], CultureInfo.InvariantCulture));
 	                
 	            loaded.GetComponent<EnableOnTrigger>().ignoreOnce = !(int.Parse(commands[counter++]) == 0);
 	            loaded.GetComponent<EnableOnTrigger>().disable = !(int.Parse(commands[counter++]) == 0);

@@ -45,8 +45,9 @@ public class LevelMenu : Menu {
 		iCloudManager.keyValueStoreDidChangeEvent += UpdateLevels;
 	}
 	
-	void OnDestroy( ) {
+	protected override void OnDestroy( ) {
 		iCloudManager.keyValueStoreDidChangeEvent -= UpdateLevels;
+		base.OnDestroy();
 	}
 	
 	protected override void SpawnMenuPages() {

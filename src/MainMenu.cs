@@ -43,9 +43,10 @@ public class MainMenu : Menu {
 		}
 	}
 	
-	void OnDestroy() {
+	protected override void OnDestroy() {
 		menuButtonPrefab = new Object();
 		menuButtonPrefab = null;
+		base.OnDestroy();
 	}
 	
 	// Use this for initialization

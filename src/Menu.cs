@@ -68,7 +68,7 @@ public class Menu : MonoBehaviour {
 		HudManager.RegisterMenu(this);
 	}
 	
-	void OnDestroy() {
+	protected virtual void OnDestroy() {
 		pagedot = new Object();
 		pagedot = null;
 		HudManager.UnregisterMenu(this);

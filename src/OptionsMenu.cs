@@ -22,9 +22,10 @@ public class OptionsMenu : Menu {
 		SpawnMenuPages();
 	}
 	
-	void OnDestroy() {
+	protected override void OnDestroy() {
 		menuButtonPrefab = new Object();
 		menuButtonPrefab = null;
+		base.OnDestroy();
 	}
 	protected override void SpawnMenuPages ()
 	{

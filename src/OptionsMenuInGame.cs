@@ -50,9 +50,10 @@ public class OptionsMenuInGame : Menu {
 		SpawnMenuPages();
 	}
 	
-	void OnDestroy() {
+	protected override void OnDestroy() {
 		menuButtonPrefab = new Object();
 		menuButtonPrefab = null;
+		base.OnDestroy();
 	}
 	
 	protected override void SpawnMenuPages ()

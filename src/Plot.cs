@@ -105,9 +105,8 @@ public class Plot : MonoBehaviour {
 
 		Vector3 target = anchorPoint + MathUtils.RotateZ(Vector3.right, angle) * Radius;
 
-		// The side vector here is built from target - launchPosition, while function1 uses
-		// -launchPosition, so the two agree only when the target lies along that direction.
-		Vector3 side = (target - launchPosition).normalized;
+		// The same side vector as function1's.
+		Vector3 side = (-launchPosition).normalized;
 		if(anchorPoint.x > launchPosition.x)
 			side = MathUtils.RotateZ(side, -90);
 		else
@@ -204,8 +203,8 @@ public class Plot : MonoBehaviour {
 	Vector3 sideLatchDeriv(float t)
 	{
 		Vector3 result = Vector3.zero;
-		result.x = (anchorPoint.x - launchPosition.x) * t;
-		result.y = (anchorPoint.y - launchPosition.y) * t;
+		result.x = 2 * (anchorPoint.x - launchPosition.x) * t;
+		result.y = 2 * (anchorPoint.y - launchPosition.y) * t;
 		return result;
 	}
 }

@@ -133,9 +133,8 @@ public class RenderableLine : MonoBehaviour {
 			uv = new Vector2[vertCount];
 			normals = new Vector3[vertCount];
 			colors = new Color[vertCount];
-			// Builds polys - 1 quads, so the last vertex pair stays unused and a single segment
-			// makes no triangles.
-			triangles = new int[(polys-1) * 2 * 3];
+			// One quad per segment, between each vertex pair and the next.
+			triangles = new int[polys * 2 * 3];
 			previousPolys = polys;
 		}
 
@@ -164,7 +163,7 @@ public class RenderableLine : MonoBehaviour {
 
 		uvY = 0;
 		int uvflipper = 1;
-		for(var i=0; i < polys; i++)
+		for(var i=0; i <= polys; i++)
 		{
 			Vector3 a1 = p1 + (upDelta * i);
 			Vector3 a2 = p2 + (downDelta * i);
@@ -186,8 +185,8 @@ public class RenderableLine : MonoBehaviour {
 			b2+= -refDir * q2;
 
 			if(shouldSlack){
-			// Divides by polys - 1, which is zero when polys is 1.
-			float yMod = (i) * (1.0f/(polys-1));
+			// yMod runs from 0 at the start to 1 at the end of the line.
+			float yMod = (i) * (1.0f/polys);
 
 			// A catenary in yMod from 0 to 1, shifted so its ends are zero, blended in over one
 			// second by slackTimer.

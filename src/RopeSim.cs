@@ -78,9 +78,10 @@ public class RopeSim : MonoBehaviour {
 		if(OffsetIsDistance)
 			maxDistance = anchorOffset.magnitude;
 
-		// Sets an anchor from the start even without a call to Enable, so the rope is active from
-		// the first frame.
-		anchor = myTransform.position + anchorOffset;
+		// With SpawnIsAnchor the spawn point is the anchor, without a call to Enable, so the rope is
+		// active from the first frame.
+		if(SpawnIsAnchor)
+			anchor = myTransform.position + anchorOffset;
 	}
 
 	private float startDistance;

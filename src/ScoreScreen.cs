@@ -32,8 +32,9 @@ public class ScoreScreen : Menu
 		SpawnMenuPages();
 	}
 	
-	void OnDestroy()
+	protected override void OnDestroy()
 	{
+		base.OnDestroy();
     }
 
 	public override void MoveIn(int dir)

@@ -57,7 +57,7 @@ public class Star : MonoBehaviour {
 		
 		MeshRenderer mr = go.GetComponent<MeshRenderer>() as MeshRenderer;
 		mr.bounds.SetMinMax(new Vector3(-10000f, -10000f, -10000f), new Vector3(10000f, 10000f, 10000f));
-		m.bounds.SetMinMax(new Vector3(-10000f, -10000f, -10000f),new Vector3(10000f, 10000f, 10000f));
+		m.bounds = new Bounds(Vector3.zero, new Vector3(20000f, 20000f, 20000f));
 		mr.sharedMaterial = mat;
 		
 

@@ -1774,9 +1774,8 @@ public class Swing : MonoBehaviour, IPausable
 
 
         // This has to stay the t-derivative of ZipToPart1Ver2, because it is used as the release
-        // velocity. Its sine term uses Cos(PI*t) where the position uses Sin(PI*t*t), so the two
-        // only match at t = 0. Change both together.
-        ret = 2 * t * (midpoint - launchPosition) + cross * Mathf.Abs(launchPosition.x - midpoint.x) * 0.1f * 2 * Mathf.PI * t * Mathf.Cos(Mathf.PI * t);
+        // velocity. Change both together.
+        ret = 2 * t * (midpoint - launchPosition) + cross * Mathf.Abs(launchPosition.x - midpoint.x) * 0.1f * 2 * Mathf.PI * t * Mathf.Cos(Mathf.PI * t * t);
         return ret;
     }
 
@@ -1905,6 +1904,7 @@ public class Swing : MonoBehaviour, IPausable
     public void OnResume()
     {
         rigidbody.velocity = oldVelocity;
+        oldVelocity = Vector3.zero;
     }
 
     public void Register()

@@ -39,7 +39,7 @@ public class TextSprite : MonoBehaviour
 	/// Advances are summed unscaled in xOffset, so the 1.25 factor and Scale turn that sum into the
 	/// reported width.
 	/// </summary>
-	public float width => xOffset * Scale * 1.25f;
+	public float width => Mathf.Abs(xOffset) * Scale * 1.25f;
 
 	public float height => 64f * Scale;
 

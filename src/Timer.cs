@@ -109,7 +109,7 @@ public class Timer
 		if (!OptionsMenuInGame.Paused && flTime > 0f && running)
 		{
 			flTime -= deltaTime;
-			if (flTime < 0f)
+			if (flTime <= 0f)
 			{
 				// Re-arming or stopping happens before the callback, so the callback can restart
 				// or stop the timer itself.

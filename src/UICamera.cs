@@ -22,6 +22,11 @@ public class UICamera : MonoBehaviour
 		LevelLoader.loadFinished += LoadFinished;
 	}
 
+	private void OnDestroy()
+	{
+		LevelLoader.loadFinished -= LoadFinished;
+	}
+
 	private void LoadFinished()
 	{
 		// Relies on the loaded level containing an object named "Camera". Following starts only

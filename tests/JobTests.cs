@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using Xunit;
 
@@ -128,6 +129,7 @@ public class JobTests {
 		Run("wait 3");
 		Assert.Equal("level", Application.loadedLevelName);
 		Assert.Equal("1-2", GameObject.Find("LevelName").GetComponent<TextSprite>().Text);
+		Assert.DoesNotContain(T.Get<List<Menu>>(typeof(HudManager), "menus"), m => m == null); // the main menu's menus left with it
 	}
 
 	[Fact]
@@ -149,6 +151,15 @@ public class JobTests {
 		Assert.Equal("1-2", GameObject.Find("LevelName").GetComponent<TextSprite>().Text);
 		Assert.Equal(1, T.Get<int>(typeof(LevelLoader), "currentLevel"));
 		Assert.Single(Object.FindObjectsOfType(typeof(Swing)));
+
+		// A device whose numbers take a decimal comma reads the file's decimal points alike.
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try {
+			T.Level(0, 0);
+			Assert.Equal(3.14f, T.Find<TutorialArrow>().speed);
+		}
+		finally { CultureInfo.CurrentCulture = culture; }
 	}
 
 	// README: shoot at the flower, swing, let go, land on the lower ground, walk to the bug; runs
@@ -158,6 +169,8 @@ public class JobTests {
 		Swing swing = T.Find<Swing>();
 		Run("tap 100 300", "wait 0.95");
 		Assert.Equal(Swing.State.SWING, swing.GetState);
+		Mesh tongue = swing.GetComponentInChildren<Tongue>().GetComponent<MeshFilter>().sharedMesh;
+		Assert.Equal((tongue.vertices.Length - 2) * 3, tongue.triangles.Length); // every segment drawn
 		Run("tap 400 500", "wait 0.1");
 		Assert.Equal(Swing.State.FALL, swing.GetState);
 		Run("wait 1.9");
@@ -202,6 +215,11 @@ public class JobTests {
 		Assert.False(follow.ZoomedToMax);
 		Assert.True(cam.orthographicSize < 400);
 		Assert.False(InView(bug));
+
+		// Standing near a thorn (1-3) frames it by one point, however long.
+		T.Level(0, 2);
+		GameHost.Wait(3f);
+		Assert.Single(T.Get<List<List<Vector3>>>(T.Find<CameraFollow>(), "points")[7]);
 	}
 
 	[Fact]
@@ -247,6 +265,16 @@ public class JobTests {
 		Assert.Equal(1f, Music().volume);
 		Assert.Equal(Swing.State.SWING, swing.GetState);
 		Assert.True(Vector3.Distance(at, swing.transform.position) > 50);
+
+		// Paused again at rest, it stays at rest: the swing's speed is not given back twice.
+		Run("tap 400 500", "wait 2.5");
+		Assert.Equal(Swing.State.STATIONARY, swing.GetState);
+		at = swing.transform.position;
+		Tap(GameObject.Find("MenuButton"));
+		Run("wait 1.5");
+		Tap(Button<ContinueButton>());
+		Run("wait 1");
+		Assert.Equal(at, swing.transform.position);
 	}
 
 	[Fact]
@@ -288,6 +316,9 @@ public class JobTests {
 		Assert.Equal(dud + 1, Count(sfx.played, "Flower_Dud"));
 		Run("tap -250 60", "wait 0.1");
 		Assert.Equal(dud + 2, Count(sfx.played, "Flower_Dud"));
+		AudioManager.Play(AudioManager.SFX.STAR_PICKUP, 1f, 0.2f, false); // pitched, on the shared source
+		AudioManager.Play(AudioManager.SFX.PAINT_PICKUP);
+		Assert.Equal(1f, sfx.pitch);
 
 		PlayerPrefs.SetInt("SFX", 0);
 		ToLevel("-375 120", keepPrefs: true);
@@ -319,6 +350,11 @@ public class JobTests {
 			Screen.width = 1280;
 			GameHost.Step();
 		}
+		AttachToCamera corner = new GameObject("Corner").AddComponent<AttachToCamera>(); // no sprite: 1 by 1
+		corner.side = AttachToCamera.Attachment.TOP_RIGHT;
+		GameHost.Step();
+		Vector3 top = UICamera.uiCamera.ViewportToWorldPoint(Vector3.one);
+		Assert.Equal(new Vector2(top.x - 0.5f, top.y - 0.5f), (Vector2)corner.transform.position);
 	}
 
 	[Fact]
