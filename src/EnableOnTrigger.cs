@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Hides or shows the child renderers once a trigger is first entered; with disable set it starts
-/// visible and hides on entry instead.
+/// Hides or shows the child renderers once a trigger is first entered: they start visible and hide
+/// on entry, or with disable set start hidden and show (and start their fade) on entry.
 /// </summary>
 public class EnableOnTrigger : MonoBehaviour {
 

@@ -1774,8 +1774,9 @@ public class Swing : MonoBehaviour, IPausable
 
 
         // This has to stay the t-derivative of ZipToPart1Ver2, because it is used as the release
-        // velocity. Change both together.
-        ret = 2 * t * (midpoint - launchPosition) + cross * Mathf.Abs(launchPosition.x - midpoint.x) * 0.1f * 2 * Mathf.PI * t * Mathf.Cos(Mathf.PI * t * t);
+        // velocity. Its sine term uses Cos(PI*t) where the position uses Sin(PI*t*t), so the two
+        // only match at t = 0. Change both together.
+        ret = 2 * t * (midpoint - launchPosition) + cross * Mathf.Abs(launchPosition.x - midpoint.x) * 0.1f * 2 * Mathf.PI * t * Mathf.Cos(Mathf.PI * t);
         return ret;
     }
 

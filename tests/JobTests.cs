@@ -273,7 +273,8 @@ public class JobTests {
 		Tap(GameObject.Find("MenuButton"));
 		Run("wait 1.5");
 		Tap(Button<ContinueButton>());
-		Run("wait 1");
+		for (int i = 0; i < 120 && OptionsMenuInGame.Paused; i++) GameHost.Step();
+		Run("wait 0.5");
 		Assert.Equal(at, swing.transform.position);
 	}
 
