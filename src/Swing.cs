@@ -1905,6 +1905,7 @@ public class Swing : MonoBehaviour, IPausable
     public void OnResume()
     {
         rigidbody.velocity = oldVelocity;
+        oldVelocity = Vector3.zero;
     }
 
     public void Register()
