@@ -4,12 +4,12 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// One test a job of the game (1 to 15: start, intro, menus, options, level select, level file, swing,
+/// One test for each part of the game (start, intro, menus, options, level select, level file, swing,
 /// zoom, score screen, pause, rating prompt, effects, screen corners, hint and clouds, debug scene),
 /// from the host's start through its scenes, the prefabs and typed commands; results are read from the
 /// game's objects.
 /// </summary>
-public class JobTests {
+public class PlayThroughTests {
 	static void Run(params string[] commands) {
 		foreach (string c in commands) GameHost.Run(c);
 	}
@@ -39,7 +39,7 @@ public class JobTests {
 	static float Alpha(GameObject go) { return go.GetComponent<Sprite>().color.a; }
 
 	[Fact]
-	public void Job01_StartupLoadsTheMainMenu() {
+	public void StartupLoadsTheMainMenu() {
 		T.Start();
 		Assert.Equal("mainmenu", Application.loadedLevelName);
 		Assert.NotNull(T.Find<MainMenu>());
@@ -47,7 +47,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void Job02_IntroLogoFadesInAndOutThenMusicStarts() {
+	public void IntroLogoFadesInAndOutThenMusicStarts() {
 		T.Start();
 		GameObject leader = GameObject.Find("Leader");
 		GameHost.Wait(1.3f);
@@ -67,7 +67,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void Job03_TapToStartFadesTheTitleAndBringsTheFirstMenuLaterVisitsSkipTheTap() {
+	public void TapToStartFadesTheTitleAndBringsTheFirstMenuLaterVisitsSkipTheTap() {
 		T.Start();
 		MainMenu menu = T.Find<MainMenu>();
 		Run("wait 4");
@@ -90,7 +90,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void Job04_OptionsTurnMusicAndSoundOffAndKeepIt() {
+	public void OptionsTurnMusicAndSoundOffAndKeepIt() {
 		T.Start();
 		Run("wait 5", "tap 0 0", "wait 3", "tap 0 65", "wait 2");
 		Tap(Button<MusicButton>());
@@ -110,7 +110,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void Job05_LevelSelectOpensLevelsAfterAStoredResult() {
+	public void LevelSelectOpensLevelsAfterAStoredResult() {
 		T.Start();
 		P31Prefs.SetInt(Objective.GetLevelString(0, 0), 2500);
 		T.Start(keepPrefs: true);
@@ -133,7 +133,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void Job06_LevelFileIsPlacedAndSkipGoesToTheNextLevel() {
+	public void LevelFileIsPlacedAndSkipGoesToTheNextLevel() {
 		ToLevel("-375 120");
 		Assert.Equal("1-1", GameObject.Find("LevelName").GetComponent<TextSprite>().Text);
 		Assert.Equal(new Vector3(-150, 30, -5), T.Find<Swing>().transform.position);
@@ -182,7 +182,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void Job07_SwingLandAndEatTheBugStoresTheResult() {
+	public void SwingLandAndEatTheBugStoresTheResult() {
 		Swing swing = PlayOneOne();
 		Assert.Equal(Swing.State.CATCH_BUG, swing.GetState);
 		Assert.Equal(0, Star.numStars);
@@ -199,7 +199,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void Job08_ScrollZoomsOutToTheWholeLevelAndATapGoesBack() {
+	public void ScrollZoomsOutToTheWholeLevelAndATapGoesBack() {
 		ToLevel("-375 120");
 		Camera cam = Camera.main;
 		CameraFollow follow = T.Find<CameraFollow>();
@@ -223,7 +223,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void Job09_ScoreScreenCountsUpToTheTotalUnderATitleByStars() {
+	public void ScoreScreenCountsUpToTheTotalUnderATitleByStars() {
 		T.Start();
 		P31Prefs.SetInt(Objective.GetLevelString(0, 0), 9999); // a better result is kept
 		PlayOneOne(keepPrefs: true);
@@ -246,7 +246,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void Job10_MenuButtonPausesAndContinueResumes() {
+	public void MenuButtonPausesAndContinueResumes() {
 		ToLevel("-375 120");
 		Swing swing = T.Find<Swing>();
 		Run("tap 100 300", "wait 0.7");
@@ -279,7 +279,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void Job11_DueRatingPromptYesOpensTheStoreAndNeverAsksAgain() {
+	public void DueRatingPromptYesOpensTheStoreAndNeverAsksAgain() {
 		T.Start();
 		PlayerPrefs.SetInt("asked1.2", 1);
 		PlayerPrefs.SetInt("runsUntilAsk1.2", 1); // this next run makes it due
@@ -305,7 +305,7 @@ public class JobTests {
 	static int Count(List<string> played, string clip) { return played.FindAll(c => c == clip).Count; }
 
 	[Fact]
-	public void Job12_EffectsPlayOnceAtATimeAndTheSfxSettingMutesThem() {
+	public void EffectsPlayOnceAtATimeAndTheSfxSettingMutesThem() {
 		ToLevel("-375 120");
 		AudioSource sfx = AudioManager.singleton.audio;
 		int dud = Count(sfx.played, "Flower_Dud");
@@ -330,7 +330,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void Job13_LevelNameLettersAndButtonsArePinnedToScreenCorners() {
+	public void LevelNameLettersAndButtonsArePinnedToScreenCorners() {
 		ToLevel("-375 120");
 		TextSprite name = GameObject.Find("LevelName").GetComponent<TextSprite>();
 		Assert.Equal(3, name.GetComponentsInChildren<FontRect>().Length); // "1-1"
@@ -359,7 +359,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void Job14_HintShowsWhenTheChameleonEntersAndCloudsDrift() {
+	public void HintShowsWhenTheChameleonEntersAndCloudsDrift() {
 		T.Start();
 		P31Prefs.SetInt(Objective.GetLevelString(0, 10), 1000); // opens level 12
 		ToLevel("125 0", keepPrefs: true);
@@ -375,7 +375,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void Job15_DebugSceneSpawnsTenChameleonsAndPrintsTheMarker() {
+	public void DebugSceneSpawnsTenChameleonsAndPrintsTheMarker() {
 		T.Start();
 		Run("load debug");
 		Assert.Contains("BAAAA", Engine.Output);
