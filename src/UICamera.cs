@@ -13,12 +13,12 @@ public class UICamera : MonoBehaviour
 	private void Awake()
 	{
 		// Set in Awake so TextSprite.Init can find the UI camera on layer 14 during Start.
-		uiCamera = base.camera;
+		uiCamera = camera;
 	}
 
 	private void Start()
 	{
-		mTransform = base.transform;
+		mTransform = transform;
 		LevelLoader.loadFinished += LoadFinished;
 	}
 
@@ -41,7 +41,7 @@ public class UICamera : MonoBehaviour
 		{
 			return;
 		}
-		if ((bool)mainCam)
+		if (mainCam)
 		{
 			mTransform.position = mainCam.transform.position;
 		}
