@@ -36,7 +36,7 @@ public class AttachTextToCamera : MonoBehaviour {
     
 	// Use this for initialization
 	void Start () {		
-		sprite = GetComponent<TextSprite>() as TextSprite;      
+		sprite = GetComponent<TextSprite>();      
 		// The metric is fixed at one, so the offset stays as it is given.
 		float deviceMetrics = 1;		
 		offset.x /= deviceMetrics;

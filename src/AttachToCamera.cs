@@ -51,7 +51,7 @@ public class AttachToCamera : MonoBehaviour {
     
 	// Use this for initialization
 	void Start () {
-		sprite = GetComponent<Sprite>() as Sprite;
+		sprite = GetComponent<Sprite>();
 		float deviceMetrics = 1;
 		// Sizes are scaled by Android density over the 160 dpi baseline, for example 320 dpi gives
 		// 2; without a reading the factor falls back to 1.5.

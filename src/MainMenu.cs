@@ -36,10 +36,10 @@ public class MainMenu : Menu {
 	public static void IntroOver() {
 		introShowing = false;
 		if (PlayerPrefs.HasKey("Music") && PlayerPrefs.GetInt("Music") == 0){
-			(GameObject.Find("Music").audio as AudioSource).Stop();
+			GameObject.Find("Music").audio.Stop();
 		}
 		else {
-			(GameObject.Find("Music").audio as AudioSource).Play();
+			GameObject.Find("Music").audio.Play();
 		}
 	}
 	
@@ -66,10 +66,10 @@ public class MainMenu : Menu {
 		
 		// On first boot music is not started here; IntroOver starts it.
 		if (PlayerPrefs.HasKey("Music") && PlayerPrefs.GetInt("Music") == 0){
-			(GameObject.Find("Music").audio as AudioSource).Stop();
+			GameObject.Find("Music").audio.Stop();
 		}
 		else if (!firstBoot) {
-			(GameObject.Find("Music").audio as AudioSource).Play();
+			GameObject.Find("Music").audio.Play();
 		}
 		
 		menu.Add(page1);

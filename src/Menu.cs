@@ -264,7 +264,7 @@ public class Menu : MonoBehaviour {
 	void DisableInactivePages() {
 		for ( int i = 0; i < menuButtons.Count; i++ ) {
 			for ( int j = 0; j < menuButtons[i].Length; j++ ) {
-				if (((GameObject)menuButtons[i][j])) {
+				if (menuButtons[i][j]) {
 					menuButtons[i][j].gameObject.SetActiveRecursively( i == page );
 				}
 			}
@@ -274,7 +274,7 @@ public class Menu : MonoBehaviour {
 	void ActivatePages( bool active ) {
 		for ( int i = 0; i < menuButtons.Count; i++ ) {
 			for ( int j = 0; j < menuButtons[i].Length; j++ ) {
-				if (((GameObject)menuButtons[i][j])) {
+				if (menuButtons[i][j]) {
 					menuButtons[i][j].gameObject.SetActiveRecursively( active );
 				}
 			}

@@ -105,7 +105,7 @@ public class OptionsMenuInGame : Menu {
 			if (menuActive) {
 				// The music source is looked up once, and its volume at that time is kept as the
 				// level to return to.
-				if (music == null && (GameObject)GameObject.Find( "Music" )) {
+				if (music == null && GameObject.Find( "Music" )) {
 					music = GameObject.Find( "Music" ).audio;
 					vol = music.audio.volume;
 					startVol = music.audio.volume;
