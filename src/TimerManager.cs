@@ -15,8 +15,7 @@ public class TimerManager : MonoBehaviour
 		{
 			if (_instance == null)
 			{
-				GameObject gameObject = new GameObject("TimerManager", typeof(TimerManager));
-				_instance = gameObject.GetComponent<TimerManager>();
+				_instance = new GameObject("TimerManager", typeof(TimerManager)).GetComponent<TimerManager>();
 			}
 			return _instance;
 		}
