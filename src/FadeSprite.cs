@@ -5,14 +5,14 @@ using UnityEngine;
 /// at zero.
 /// </summary>
 public class FadeSprite : MonoBehaviour {
-	Sprite ts;
+	Sprite sprite;
 	public float time = 5; // seconds to keep title on screen
 	public float fadeSpeed = 1;
 	Color c = Color.white;
 	
 	// Use this for initialization
 	void Start () {
-		ts = GetComponent(typeof(Sprite)) as Sprite;
+		sprite = GetComponent(typeof(Sprite)) as Sprite;
 	}
 	
 	// Update is called once per frame
@@ -21,7 +21,7 @@ public class FadeSprite : MonoBehaviour {
 		if( time <= 0 ) {
 			// With fadeSpeed 1 a fully opaque sprite takes one second to fade.
 			c.a -= Time.deltaTime * fadeSpeed;
-			ts.SetColor(c);
+			sprite.SetColor(c);
 			if( c.a <= 0 )
 				enabled = false;
 		}
