@@ -3,7 +3,7 @@ using UnityEngine;
 public class ScaleWithCameraSky : MonoBehaviour {
 	
 	Vector2 rootScale;
-	float otherRootScale;
+	float rootOrthoSize;
 	
 	public bool invert = false;
 	public bool DontScaleWithResolutions;
@@ -34,19 +34,19 @@ public class ScaleWithCameraSky : MonoBehaviour {
 		rootScale = new Vector2(sprite.width, sprite.height);
 		
 		if(DontScaleWithResolutions)
-			otherRootScale = Camera.main.orthographicSize;
+			rootOrthoSize = Camera.main.orthographicSize;
 		else
-			otherRootScale = CameraScale.RootOrthographicSize;
+			rootOrthoSize = CameraScale.RootOrthographicSize;
 	}
 	void LateUpdate()
 	{
 		
 		// Guards against division by zero when the root orthographic size was never set.
-		if(otherRootScale == 0.0f) return;
+		if(rootOrthoSize == 0.0f) return;
 		
 		// Resizes with camera zoom; for example, doubling the orthographic size doubles the
 		// sprite, or halves it when invert is set.
-		float scale = Camera.main.orthographicSize / otherRootScale;
+		float scale = Camera.main.orthographicSize / rootOrthoSize;
 		
 		if(invert)
 			sprite.SetSize( rootScale.x / scale, rootScale.y / scale );
