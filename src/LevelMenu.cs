@@ -97,10 +97,10 @@ public class LevelMenu : Menu {
 						((LevelButton)go.GetComponent< LevelButton >()).Locked( );
 					}
 					
-					titleSprite = go.GetComponent< Sprite >();
+					Sprite buttonSprite = go.GetComponent< Sprite >();
 					// Columns run from -3 to +3, so the 7 buttons are centred on the page; rows
 					// step down by one button height from top.
-					go.transform.localPosition = new Vector3( ScreenWidth * j + (-3 + p) * (xSpacing + titleSprite.width), -titleSprite.height * 0.5f + top - i * titleSprite.height, 0f );
+					go.transform.localPosition = new Vector3( ScreenWidth * j + (-3 + p) * (xSpacing + buttonSprite.width), -buttonSprite.height * 0.5f + top - i * buttonSprite.height, 0f );
 					go.SetActiveRecursively( false );
 					gos[i * 7 + p + 1] = go;
 				}
