@@ -93,11 +93,11 @@ public class MainMenu : Menu {
 		}
 	}
 	
-	static bool authenticatedPlayed = false;
+	static bool ratingChecked = false;
 	
 	bool started = false;
 	bool faded = false;
-	float a = 1;
+	float titleAlpha = 1;
 	
 	static bool touched = false;
 	
@@ -109,8 +109,8 @@ public class MainMenu : Menu {
 		
 		// Static, so the rating prompt is checked only once per app run, not on every return to
 		// this menu.
-		if (!authenticatedPlayed) {
-			authenticatedPlayed = true;
+		if (!ratingChecked) {
+			ratingChecked = true;
 			
 			if ( ShowRatingAfterGame ) {
 				ShowRatingAfterGame = false;
@@ -131,10 +131,10 @@ public class MainMenu : Menu {
 			}
 			if (started && !faded) {
 				// The title fades over a quarter second: alpha falls by 4 per second from 1.
-				a -= Time.deltaTime * 4;
+				titleAlpha -= Time.deltaTime * 4;
 				
 				Color aColor = Title.GetComponent< Sprite >().color;
-				aColor.a = a;
+				aColor.a = titleAlpha;
 				Title.GetComponent< Sprite >().SetColor(aColor);
 				TitleHD.GetComponent< Sprite >().SetColor(aColor);
 				
@@ -144,7 +144,7 @@ public class MainMenu : Menu {
 				// When fully faded the small title and social buttons replace the big title and
 				// the first menu opens; firstBoot is cleared so later visits take the branch
 				// below.
-				if (a <= 0) {
+				if (titleAlpha <= 0) {
 					faded = true;
 					
 					Title.SetActiveRecursively(false);
