@@ -51,14 +51,14 @@ public class RateOurGame : MonoBehaviour {
 		{
 			if(noThanks && lastTimeAsked != -1)
 			{
-				int currentTime = 0;
+				int daysSinceAsked = 0;
 				
 				if(DateTime.Now.DayOfYear < lastTimeAsked)
-					currentTime = (365-lastTimeAsked) + DateTime.Now.DayOfYear;
+					daysSinceAsked = (365-lastTimeAsked) + DateTime.Now.DayOfYear;
 				else
-					currentTime = DateTime.Now.DayOfYear - lastTimeAsked;
+					daysSinceAsked = DateTime.Now.DayOfYear - lastTimeAsked;
 
-				if(currentTime >= 14)
+				if(daysSinceAsked >= 14)
 				{
 					PlayerPrefs.DeleteKey("noThanks"+VERSION);
 					MainMenu.ShowRatingAfterGame = true;
