@@ -125,16 +125,16 @@ public class ScoreScreen : Menu
 	
 	void FlowerBonus()
 	{
-		int counter = 0;
+		int flowers = 0;
 		// Counts every anchor point that is not a lotus, at 100 points each; with none the flower
 		// panel is skipped.
 		foreach(AnchorPoint a in GameObject.FindObjectsOfType(typeof(AnchorPoint)))
 		{
 			if(a.type != AnchorPoint.AnchorType.LOTUS)
-				counter ++;	
+				flowers ++;	
 		}
 		
-		if(counter == 0)
+		if(flowers == 0)
 		{
 			Invoke("TimeBonus", 0f);
 			return;
@@ -146,7 +146,7 @@ public class ScoreScreen : Menu
 		flowerbonus.SetActiveRecursively(true);
 		
 		oldScoreValue = newScoreValue;
-		newScoreValue += counter*100;
+		newScoreValue += flowers*100;
 		scoreTimer = 0;
 		
 		Invoke("TimeBonus", 1.25f);
