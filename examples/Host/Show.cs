@@ -177,7 +177,7 @@ public static class Show {
 		Scenery( s );
 	}
 
-	// Job 14's pieces: sky, ground with its grass and bushes, clouds, parallax layers, swinging
+	// The level's scenery: sky, ground with its grass and bushes, clouds, parallax layers, swinging
 	// balls, tutorial arrows, hints, the tongue trail.
 	static void Scenery( StringBuilder s ) {
 		List<string> parts = new List<string>();
