@@ -64,7 +64,7 @@ public class TextSprite : MonoBehaviour
 	{
 		foreach (Transform letterTransform in letterTransforms)
 		{
-			if ((bool)letterTransform && (bool)letterTransform.gameObject)
+			if (letterTransform && letterTransform.gameObject)
 			{
 				UnityEngine.Object.Destroy(letterTransform.gameObject);
 			}
@@ -92,7 +92,7 @@ public class TextSprite : MonoBehaviour
 	{
 		Camera camera;
 		// Objects on layer 14 are sized against the UI camera; all others use the main camera.
-		if (base.gameObject.layer == 14)
+		if (gameObject.layer == 14)
 		{
 			camera = UICamera.uiCamera;
 		}
@@ -106,7 +106,7 @@ public class TextSprite : MonoBehaviour
 		{
 			Clear();
 		}
-		else if ((bool)camera)
+		else if (camera)
 		{
 			// scaleRatio is 1 when orthographicSize is 384, the size the glyph metrics are written
 			// for.
@@ -129,399 +129,399 @@ public class TextSprite : MonoBehaviour
 		// leftwards from the origin.
 		for (int k = ((!AlignRight) ? 0 : (Text.Length - 1)); k < Text.Length && k >= 0; k = ((!AlignRight) ? (k + 1) : (k - 1)))
 		{
-			// num and num2 are the glyph's column and row in the font sheet. num3 is the advance
-			// width, and num4 and num5 nudge the glyph in x and y.
-			int num = 0;
-			int num2 = 0;
-			float num3 = 0f;
-			float num4 = 0f;
-			float num5 = 0f;
+			// The glyph's cell in the font sheet, its advance width, and how far it is nudged in x
+			// and y.
+			int column = 0;
+			int row = 0;
+			float advance = 0f;
+			float nudgeX = 0f;
+			float nudgeY = 0f;
 			switch (fontType)
 			{
 			case FontType.MENU:
 				switch (Text[k])
 				{
 				case '1':
-					num = 0;
-					num2 = 0;
-					num3 = 30f;
+					column = 0;
+					row = 0;
+					advance = 30f;
 					break;
 				case '2':
-					num = 1;
-					num2 = 0;
-					num3 = 40f;
+					column = 1;
+					row = 0;
+					advance = 40f;
 					break;
 				case '3':
-					num = 2;
-					num2 = 0;
-					num3 = 35f;
+					column = 2;
+					row = 0;
+					advance = 35f;
 					break;
 				case '4':
-					num = 3;
-					num2 = 0;
-					num3 = 40f;
+					column = 3;
+					row = 0;
+					advance = 40f;
 					break;
 				case '5':
-					num = 4;
-					num2 = 0;
-					num3 = 35f;
+					column = 4;
+					row = 0;
+					advance = 35f;
 					break;
 				case '6':
-					num = 5;
-					num2 = 0;
-					num3 = 40f;
+					column = 5;
+					row = 0;
+					advance = 40f;
 					break;
 				case '7':
-					num = 6;
-					num2 = 0;
-					num3 = 30f;
+					column = 6;
+					row = 0;
+					advance = 30f;
 					break;
 				case '8':
-					num = 7;
-					num2 = 0;
-					num3 = 35f;
+					column = 7;
+					row = 0;
+					advance = 35f;
 					break;
 				case '9':
-					num = 0;
-					num2 = 1;
-					num3 = 40f;
+					column = 0;
+					row = 1;
+					advance = 40f;
 					break;
 				case '0':
-					num = 1;
-					num2 = 1;
-					num3 = 40f;
+					column = 1;
+					row = 1;
+					advance = 40f;
 					break;
 				case 'A':
-					num = 2;
-					num2 = 1;
-					num3 = 43f;
+					column = 2;
+					row = 1;
+					advance = 43f;
 					break;
 				case 'a':
-					num = 0;
-					num2 = 6;
-					num3 = 35f;
+					column = 0;
+					row = 6;
+					advance = 35f;
 					break;
 				case 'B':
-					num = 3;
-					num2 = 1;
-					num3 = 36f;
+					column = 3;
+					row = 1;
+					advance = 36f;
 					break;
 				case 'b':
-					num = 1;
-					num2 = 6;
-					num3 = 35f;
+					column = 1;
+					row = 6;
+					advance = 35f;
 					break;
 				case 'C':
-					num = 4;
-					num2 = 1;
-					num3 = 40f;
+					column = 4;
+					row = 1;
+					advance = 40f;
 					break;
 				case 'c':
-					num = 2;
-					num2 = 6;
-					num3 = 33f;
+					column = 2;
+					row = 6;
+					advance = 33f;
 					break;
 				case 'D':
-					num = 5;
-					num2 = 1;
-					num3 = 39f;
+					column = 5;
+					row = 1;
+					advance = 39f;
 					break;
 				case 'd':
-					num = 3;
-					num2 = 6;
-					num3 = 32f;
+					column = 3;
+					row = 6;
+					advance = 32f;
 					break;
 				case 'E':
-					num = 6;
-					num2 = 1;
-					num3 = 35f;
+					column = 6;
+					row = 1;
+					advance = 35f;
 					break;
 				case 'e':
-					num = 4;
-					num2 = 6;
-					num3 = 32f;
-					num4 = 2f;
+					column = 4;
+					row = 6;
+					advance = 32f;
+					nudgeX = 2f;
 					break;
 				case 'F':
-					num = 7;
-					num2 = 1;
-					num3 = 34f;
+					column = 7;
+					row = 1;
+					advance = 34f;
 					break;
 				case 'f':
-					num = 5;
-					num2 = 6;
-					num3 = 26f;
+					column = 5;
+					row = 6;
+					advance = 26f;
 					break;
 				case 'G':
-					num = 0;
-					num2 = 2;
-					num3 = 42f;
+					column = 0;
+					row = 2;
+					advance = 42f;
 					break;
 				case 'g':
-					num = 6;
-					num2 = 6;
-					num3 = 33f;
+					column = 6;
+					row = 6;
+					advance = 33f;
 					break;
 				case 'H':
-					num = 1;
-					num2 = 2;
-					num3 = 38f;
+					column = 1;
+					row = 2;
+					advance = 38f;
 					break;
 				case 'h':
-					num = 7;
-					num2 = 6;
-					num3 = 30f;
+					column = 7;
+					row = 6;
+					advance = 30f;
 					break;
 				case 'I':
-					num = 2;
-					num2 = 2;
-					num3 = 20f;
+					column = 2;
+					row = 2;
+					advance = 20f;
 					break;
 				case 'i':
-					num = 0;
-					num2 = 7;
-					num3 = 16f;
+					column = 0;
+					row = 7;
+					advance = 16f;
 					break;
 				case 'J':
-					num = 3;
-					num2 = 2;
-					num3 = 30f;
+					column = 3;
+					row = 2;
+					advance = 30f;
 					break;
 				case 'j':
-					num = 1;
-					num2 = 7;
-					num3 = 18f;
+					column = 1;
+					row = 7;
+					advance = 18f;
 					break;
 				case 'K':
-					num = 4;
-					num2 = 2;
-					num3 = 38f;
+					column = 4;
+					row = 2;
+					advance = 38f;
 					break;
 				case 'k':
-					num = 2;
-					num2 = 7;
-					num3 = 30f;
+					column = 2;
+					row = 7;
+					advance = 30f;
 					break;
 				case 'L':
-					num = 5;
-					num2 = 2;
-					num3 = 35f;
+					column = 5;
+					row = 2;
+					advance = 35f;
 					break;
 				case 'l':
-					num = 3;
-					num2 = 7;
-					num3 = 18f;
+					column = 3;
+					row = 7;
+					advance = 18f;
 					break;
 				case 'M':
-					num = 6;
-					num2 = 2;
-					num3 = 45f;
+					column = 6;
+					row = 2;
+					advance = 45f;
 					break;
 				case 'm':
-					num = 4;
-					num2 = 7;
-					num3 = 46f;
+					column = 4;
+					row = 7;
+					advance = 46f;
 					break;
 				case 'N':
-					num = 7;
-					num2 = 2;
-					num3 = 38f;
+					column = 7;
+					row = 2;
+					advance = 38f;
 					break;
 				case 'n':
-					num = 5;
-					num2 = 7;
-					num3 = 31f;
+					column = 5;
+					row = 7;
+					advance = 31f;
 					break;
 				case 'O':
-					num = 0;
-					num2 = 3;
-					num3 = 42f;
+					column = 0;
+					row = 3;
+					advance = 42f;
 					break;
 				case 'o':
-					num = 6;
-					num2 = 7;
-					num3 = 35f;
+					column = 6;
+					row = 7;
+					advance = 35f;
 					break;
 				case 'P':
-					num = 1;
-					num2 = 3;
-					num3 = 36f;
+					column = 1;
+					row = 3;
+					advance = 36f;
 					break;
 				case 'p':
-					num = 7;
-					num2 = 7;
-					num3 = 34f;
-					num4 = -2f;
-					num5 = -2f;
+					column = 7;
+					row = 7;
+					advance = 34f;
+					nudgeX = -2f;
+					nudgeY = -2f;
 					break;
 				case 'Q':
-					num = 2;
-					num2 = 3;
-					num3 = 43f;
+					column = 2;
+					row = 3;
+					advance = 43f;
 					break;
 				case 'q':
-					num = 0;
-					num2 = 8;
-					num3 = 31f;
+					column = 0;
+					row = 8;
+					advance = 31f;
 					break;
 				case 'R':
-					num = 3;
-					num2 = 3;
-					num3 = 40f;
+					column = 3;
+					row = 3;
+					advance = 40f;
 					break;
 				case 'r':
-					num = 1;
-					num2 = 8;
-					num3 = 23f;
+					column = 1;
+					row = 8;
+					advance = 23f;
 					break;
 				case 'S':
-					num = 4;
-					num2 = 3;
-					num3 = 38f;
+					column = 4;
+					row = 3;
+					advance = 38f;
 					break;
 				case 's':
-					num = 2;
-					num2 = 8;
-					num3 = 32f;
+					column = 2;
+					row = 8;
+					advance = 32f;
 					break;
 				case 'T':
-					num = 5;
-					num2 = 3;
-					num3 = 40f;
+					column = 5;
+					row = 3;
+					advance = 40f;
 					break;
 				case 't':
-					num = 3;
-					num2 = 8;
-					num3 = 24f;
+					column = 3;
+					row = 8;
+					advance = 24f;
 					break;
 				case 'U':
-					num = 6;
-					num2 = 3;
-					num3 = 40f;
+					column = 6;
+					row = 3;
+					advance = 40f;
 					break;
 				case 'u':
-					num = 4;
-					num2 = 8;
-					num3 = 30f;
+					column = 4;
+					row = 8;
+					advance = 30f;
 					break;
 				case 'V':
-					num = 7;
-					num2 = 3;
-					num3 = 42f;
+					column = 7;
+					row = 3;
+					advance = 42f;
 					break;
 				case 'v':
-					num = 5;
-					num2 = 8;
-					num3 = 32f;
+					column = 5;
+					row = 8;
+					advance = 32f;
 					break;
 				case 'W':
-					num = 0;
-					num2 = 4;
-					num3 = 57f;
+					column = 0;
+					row = 4;
+					advance = 57f;
 					break;
 				case 'w':
-					num = 6;
-					num2 = 8;
-					num3 = 46f;
+					column = 6;
+					row = 8;
+					advance = 46f;
 					break;
 				case 'X':
-					num = 1;
-					num2 = 4;
-					num3 = 40f;
+					column = 1;
+					row = 4;
+					advance = 40f;
 					break;
 				case 'x':
-					num = 7;
-					num2 = 8;
-					num3 = 32f;
-					num4 = -2f;
+					column = 7;
+					row = 8;
+					advance = 32f;
+					nudgeX = -2f;
 					break;
 				case 'Y':
-					num = 2;
-					num2 = 4;
-					num3 = 42f;
+					column = 2;
+					row = 4;
+					advance = 42f;
 					break;
 				case 'y':
-					num = 0;
-					num2 = 9;
-					num3 = 32f;
-					num5 = -4f;
+					column = 0;
+					row = 9;
+					advance = 32f;
+					nudgeY = -4f;
 					break;
 				case 'Z':
-					num = 3;
-					num2 = 4;
-					num3 = 39f;
+					column = 3;
+					row = 4;
+					advance = 39f;
 					break;
 				case 'z':
-					num = 1;
-					num2 = 9;
-					num3 = 32f;
+					column = 1;
+					row = 9;
+					advance = 32f;
 					break;
 				case ',':
-					num = 4;
-					num2 = 4;
-					num3 = 20f;
+					column = 4;
+					row = 4;
+					advance = 20f;
 					break;
 				case '.':
-					num = 5;
-					num2 = 4;
-					num3 = 20f;
+					column = 5;
+					row = 4;
+					advance = 20f;
 					break;
 				case '?':
-					num = 6;
-					num2 = 4;
-					num3 = 33f;
+					column = 6;
+					row = 4;
+					advance = 33f;
 					break;
 				case '!':
-					num = 7;
-					num2 = 4;
-					num3 = 20f;
+					column = 7;
+					row = 4;
+					advance = 20f;
 					break;
 				case '%':
-					num = 0;
-					num2 = 5;
-					num3 = 45f;
+					column = 0;
+					row = 5;
+					advance = 45f;
 					break;
 				case '&':
-					num = 1;
-					num2 = 5;
-					num3 = 40f;
+					column = 1;
+					row = 5;
+					advance = 40f;
 					break;
 				case '@':
-					num = 2;
-					num2 = 5;
-					num3 = 40f;
+					column = 2;
+					row = 5;
+					advance = 40f;
 					break;
 				case ':':
-					num = 3;
-					num2 = 5;
-					num3 = 15.5f;
+					column = 3;
+					row = 5;
+					advance = 15.5f;
 					break;
 				case '#':
-					num = 4;
-					num2 = 5;
-					num3 = 32f;
+					column = 4;
+					row = 5;
+					advance = 32f;
 					break;
 				case '_':
-					num = 5;
-					num2 = 5;
-					num3 = 35f;
+					column = 5;
+					row = 5;
+					advance = 35f;
 					break;
 				case '-':
-					num = 6;
-					num2 = 5;
-					num3 = 33f;
+					column = 6;
+					row = 5;
+					advance = 33f;
 					break;
 				case '"':
-					num = 7;
-					num2 = 5;
-					num3 = 26f;
+					column = 7;
+					row = 5;
+					advance = 26f;
 					break;
-				// Unknown characters, including space, keep num at -1: they only advance the pen
+				// Unknown characters, including space, keep column at -1: they only advance the pen
 				// and create no letter.
 				default:
-					num = -1;
-					num2 = 11;
-					num3 = 15f;
+					column = -1;
+					row = 11;
+					advance = 15f;
 					break;
 				}
 				break;
@@ -532,184 +532,184 @@ public class TextSprite : MonoBehaviour
 				{
 				case 'A':
 				case 'a':
-					num = 2;
-					num2 = 9;
-					num3 = 42f;
+					column = 2;
+					row = 9;
+					advance = 42f;
 					break;
 				case 'B':
 				case 'b':
-					num = 3;
-					num2 = 9;
-					num3 = 43f;
+					column = 3;
+					row = 9;
+					advance = 43f;
 					break;
 				case 'C':
 				case 'c':
-					num = 4;
-					num2 = 9;
-					num3 = 37f;
+					column = 4;
+					row = 9;
+					advance = 37f;
 					break;
 				case 'D':
 				case 'd':
-					num = 5;
-					num2 = 9;
-					num3 = 42f;
+					column = 5;
+					row = 9;
+					advance = 42f;
 					break;
 				case 'E':
 				case 'e':
-					num = 6;
-					num2 = 9;
-					num3 = 35f;
+					column = 6;
+					row = 9;
+					advance = 35f;
 					break;
 				case 'F':
 				case 'f':
-					num = 7;
-					num2 = 9;
-					num3 = 36f;
+					column = 7;
+					row = 9;
+					advance = 36f;
 					break;
 				case 'G':
 				case 'g':
-					num = 0;
-					num2 = 10;
-					num3 = 40f;
+					column = 0;
+					row = 10;
+					advance = 40f;
 					break;
 				case 'H':
 				case 'h':
-					num = 1;
-					num2 = 10;
-					num3 = 43f;
+					column = 1;
+					row = 10;
+					advance = 43f;
 					break;
 				case 'I':
 				case 'i':
-					num = 2;
-					num2 = 10;
-					num3 = 19f;
+					column = 2;
+					row = 10;
+					advance = 19f;
 					break;
 				case 'J':
 				case 'j':
-					num = 3;
-					num2 = 10;
-					num3 = 28f;
+					column = 3;
+					row = 10;
+					advance = 28f;
 					break;
 				case 'K':
 				case 'k':
-					num = 4;
-					num2 = 10;
-					num3 = 42f;
+					column = 4;
+					row = 10;
+					advance = 42f;
 					break;
 				case 'L':
 				case 'l':
-					num = 5;
-					num2 = 10;
-					num3 = 31f;
+					column = 5;
+					row = 10;
+					advance = 31f;
 					break;
 				case 'M':
 				case 'm':
-					num = 6;
-					num2 = 10;
-					num3 = 53f;
+					column = 6;
+					row = 10;
+					advance = 53f;
 					break;
 				case 'N':
 				case 'n':
-					num = 7;
-					num2 = 10;
-					num3 = 40f;
+					column = 7;
+					row = 10;
+					advance = 40f;
 					break;
 				case 'O':
 				case 'o':
-					num = 0;
-					num2 = 11;
-					num3 = 45f;
+					column = 0;
+					row = 11;
+					advance = 45f;
 					break;
 				case 'P':
 				case 'p':
-					num = 1;
-					num2 = 11;
-					num3 = 40f;
+					column = 1;
+					row = 11;
+					advance = 40f;
 					break;
 				case 'Q':
 				case 'q':
-					num = 2;
-					num2 = 11;
-					num3 = 44f;
+					column = 2;
+					row = 11;
+					advance = 44f;
 					break;
 				case 'R':
 				case 'r':
-					num = 3;
-					num2 = 11;
-					num3 = 42f;
+					column = 3;
+					row = 11;
+					advance = 42f;
 					break;
 				case 'S':
 				case 's':
-					num = 4;
-					num2 = 11;
-					num3 = 35f;
+					column = 4;
+					row = 11;
+					advance = 35f;
 					break;
 				case 'T':
 				case 't':
-					num = 5;
-					num2 = 11;
-					num3 = 38f;
+					column = 5;
+					row = 11;
+					advance = 38f;
 					break;
 				case 'U':
 				case 'u':
-					num = 6;
-					num2 = 11;
-					num3 = 42f;
+					column = 6;
+					row = 11;
+					advance = 42f;
 					break;
 				case 'V':
 				case 'v':
-					num = 7;
-					num2 = 11;
-					num3 = 43f;
+					column = 7;
+					row = 11;
+					advance = 43f;
 					break;
 				case 'W':
 				case 'w':
-					num = 0;
-					num2 = 12;
-					num3 = 57f;
+					column = 0;
+					row = 12;
+					advance = 57f;
 					break;
 				case 'X':
 				case 'x':
-					num = 1;
-					num2 = 12;
-					num3 = 43f;
+					column = 1;
+					row = 12;
+					advance = 43f;
 					break;
 				case 'Y':
 				case 'y':
-					num = 2;
-					num2 = 12;
-					num3 = 41f;
+					column = 2;
+					row = 12;
+					advance = 41f;
 					break;
 				case 'Z':
 				case 'z':
-					num = 3;
-					num2 = 12;
-					num3 = 37f;
+					column = 3;
+					row = 12;
+					advance = 37f;
 					break;
 				case ',':
-					num = 4;
-					num2 = 12;
-					num3 = 23f;
+					column = 4;
+					row = 12;
+					advance = 23f;
 					break;
 				case '.':
-					num = 5;
-					num2 = 12;
-					num3 = 23f;
+					column = 5;
+					row = 12;
+					advance = 23f;
 					break;
 				case '?':
-					num = 6;
-					num2 = 12;
-					num3 = 36f;
+					column = 6;
+					row = 12;
+					advance = 36f;
 					break;
 				case '!':
-					num = 7;
-					num2 = 12;
-					num3 = 23f;
+					column = 7;
+					row = 12;
+					advance = 23f;
 					break;
 				default:
-					num = -1;
-					num2 = 11;
-					num3 = 18f;
+					column = -1;
+					row = 11;
+					advance = 18f;
 					break;
 				}
 				break;
@@ -718,38 +718,38 @@ public class TextSprite : MonoBehaviour
 			// back from the new pen position.
 			if (AlignRight)
 			{
-				xOffset -= num3;
+				xOffset -= advance;
 			}
 			else
 			{
-				xOffset += num3;
+				xOffset += advance;
 			}
-			if (num != -1)
+			if (column != -1)
 			{
-				GameObject gameObject = UnityEngine.Object.Instantiate(Resources.Load("Prefabs/HUD/FontLetter"), Vector3.zero, Quaternion.identity) as GameObject;
-				gameObject.layer = base.gameObject.layer;
-				gameObject.transform.parent = base.transform;
-				gameObject.transform.localScale = parentScale;
+				GameObject letter = UnityEngine.Object.Instantiate(Resources.Load("Prefabs/HUD/FontLetter"), Vector3.zero, Quaternion.identity) as GameObject;
+				letter.layer = gameObject.layer;
+				letter.transform.parent = transform;
+				letter.transform.localScale = parentScale;
 				if (AlignRight)
 				{
-					gameObject.transform.localPosition = new Vector3(xOffset + num3 * 0.5f + num4, num5, 0f);
+					letter.transform.localPosition = new Vector3(xOffset + advance * 0.5f + nudgeX, nudgeY, 0f);
 				}
 				else
 				{
-					gameObject.transform.localPosition = new Vector3(xOffset - num3 * 0.5f + num4, num5, 0f);
+					letter.transform.localPosition = new Vector3(xOffset - advance * 0.5f + nudgeX, nudgeY, 0f);
 				}
-				gameObject.GetComponent<FontRect>().setUV(num, num2);
+				letter.GetComponent<FontRect>().setUV(column, row);
 				// On the first build the scale goes on the parent transform, set below. On a
 				// rebuild it goes on each letter instead, because the parent scale is already set.
 				if (initialized)
 				{
-					gameObject.GetComponent<FontRect>().ScaleRatio = scaleRatio * Scale;
+					letter.GetComponent<FontRect>().ScaleRatio = scaleRatio * Scale;
 				}
-				gameObject.GetComponent<FontRect>().initialize();
-				letterTransforms.Add(gameObject.transform);
+				letter.GetComponent<FontRect>().initialize();
+				letterTransforms.Add(letter.transform);
 				if (DeactivateOnSpawn)
 				{
-					gameObject.SetActiveRecursively(false);
+					letter.SetActiveRecursively(false);
 				}
 			}
 		}
@@ -759,20 +759,20 @@ public class TextSprite : MonoBehaviour
 		{
 			foreach (Transform letterTransform in letterTransforms)
 			{
-				letterTransform.Translate(0f - xOffset * 0.5f * ((!initialized) ? 1f : scaleRatio), 0f, 0f, Space.Self);
+				letterTransform.Translate(-xOffset * 0.5f * (initialized ? scaleRatio : 1f), 0f, 0f, Space.Self);
 			}
 		}
 		if (!initialized)
 		{
 			// The parent scale is set only on the first build. scaleRatio is folded in only when
 			// the parent is scaled or UpdateParentScale was called.
-			if ((bool)base.transform.parent && (base.transform.parent.localScale != Vector3.one || parentScale != Vector3.one))
+			if (transform.parent && (transform.parent.localScale != Vector3.one || parentScale != Vector3.one))
 			{
-				base.transform.localScale = parentScale * scaleRatio * Scale;
+				transform.localScale = parentScale * scaleRatio * Scale;
 			}
 			else
 			{
-				base.transform.localScale = parentScale * Scale;
+				transform.localScale = parentScale * Scale;
 			}
 		}
 		initialized = true;
