@@ -48,7 +48,7 @@ public class TronTrail : MonoBehaviour
 	{
 		if (toFollow == null)
 		{
-			toFollow = base.transform;
+			toFollow = transform;
 		}
 		mesh = GetComponent<MeshFilter>().mesh;
 		secondMesh = new Mesh();
@@ -57,10 +57,10 @@ public class TronTrail : MonoBehaviour
 
 	private void LateUpdate()
 	{
-		Vector3 position = base.transform.position;
-		float time = Time.time;
+		Vector3 position = transform.position;
+		float now = Time.time;
 		// Sections are kept newest first, so expired ones are dropped from the end.
-		while (sections.Count > 0 && time > sections[sections.Count - 1].time + this.time)
+		while (sections.Count > 0 && now > sections[sections.Count - 1].time + this.time)
 		{
 			sections.RemoveAt(sections.Count - 1);
 		}
@@ -68,50 +68,47 @@ public class TronTrail : MonoBehaviour
 		// vertex count while it is still.
 		if (sections.Count == 0 || (sections[0].point - position).sqrMagnitude > minDistance * minDistance)
 		{
-			TronTrailSection tronTrailSection = new TronTrailSection();
-			tronTrailSection.point = position;
+			TronTrailSection section = new TronTrailSection();
+			section.point = position;
 			if (alwaysUp)
 			{
-				tronTrailSection.upDir = Vector3.up;
+				section.upDir = Vector3.up;
 			}
 			else
 			{
-				tronTrailSection.upDir = toFollow.up;
+				section.upDir = toFollow.up;
 			}
-			tronTrailSection.time = time;
-			sections.Insert(0, tronTrailSection);
+			section.time = now;
+			sections.Insert(0, section);
 		}
 		// A ribbon needs at least two sections; with fewer, the previous mesh stays.
 		if (sections.Count < 2)
 		{
 			return;
 		}
-		Vector3[] array = new Vector3[sections.Count * 2];
-		Color[] array2 = new Color[sections.Count * 2];
-		Vector2[] array3 = new Vector2[sections.Count * 2];
-		TronTrailSection tronTrailSection3 = sections[0];
-		Matrix4x4 worldToLocalMatrix = base.transform.worldToLocalMatrix;
+		Vector3[] vertices = new Vector3[sections.Count * 2];
+		Color[] colors = new Color[sections.Count * 2];
+		Vector2[] uvs = new Vector2[sections.Count * 2];
+		Matrix4x4 worldToLocalMatrix = transform.worldToLocalMatrix;
 		for (int i = 0; i < sections.Count; i++)
 		{
-			tronTrailSection3 = sections[i];
-			float num = 0f;
+			TronTrailSection section = sections[i];
+			float age = 0f;
 			if (i != 0)
 			{
 				// The newest section stays at 0. Others get their age as a fraction of the
 				// lifetime, which drives both the U coordinate and the colour fade.
-				num = Mathf.Clamp01((Time.time - tronTrailSection3.time) / this.time);
+				age = Mathf.Clamp01((Time.time - section.time) / this.time);
 			}
-			Vector3 vector = tronTrailSection3.upDir;
-			float num2 = i;
 			// Width is interpolated by index, not by age; each section becomes a bottom and top
 			// vertex in local space.
-			array[i * 2] = worldToLocalMatrix.MultiplyPoint(tronTrailSection3.point - vector * Mathf.Lerp(startHeight, endHeight, num2 / (float)sections.Count) * 0.5f);
-			array[i * 2 + 1] = worldToLocalMatrix.MultiplyPoint(tronTrailSection3.point + vector * Mathf.Lerp(startHeight, endHeight, num2 / (float)sections.Count) * 0.5f);
-			array3[i * 2] = new Vector2(num, 0f);
-			array3[i * 2 + 1] = new Vector2(num, 1f);
-			Color color = Color.Lerp(startColor, endColor, num);
-			array2[i * 2] = color;
-			array2[i * 2 + 1] = color;
+			vertices[i * 2] = worldToLocalMatrix.MultiplyPoint(section.point - section.upDir * Mathf.Lerp(startHeight, endHeight, i / (float)sections.Count) * 0.5f);
+			vertices[i * 2 + 1] = worldToLocalMatrix.MultiplyPoint(section.point + section.upDir * Mathf.Lerp(startHeight, endHeight, i / (float)sections.Count) * 0.5f);
+			uvs[i * 2] = new Vector2(age, 0f);
+			uvs[i * 2 + 1] = new Vector2(age, 1f);
+			Color color = Color.Lerp(startColor, endColor, age);
+			colors[i * 2] = color;
+			colors[i * 2 + 1] = color;
 		}
 		int[] triangles = new int[(sections.Count - 1) * 2 * 3];
 		// Two triangles join each pair of neighbouring sections into a quad.
@@ -129,9 +126,9 @@ public class TronTrail : MonoBehaviour
 		if (ping)
 		{
 			mesh.Clear();
-			mesh.vertices = array;
-			mesh.colors = array2;
-			mesh.uv = array3;
+			mesh.vertices = vertices;
+			mesh.colors = colors;
+			mesh.uv = uvs;
 			mesh.triangles = triangles;
 			filter.mesh = mesh;
 			ping = false;
@@ -139,9 +136,9 @@ public class TronTrail : MonoBehaviour
 		else
 		{
 			secondMesh.Clear();
-			secondMesh.vertices = array;
-			secondMesh.colors = array2;
-			secondMesh.uv = array3;
+			secondMesh.vertices = vertices;
+			secondMesh.colors = colors;
+			secondMesh.uv = uvs;
 			secondMesh.triangles = triangles;
 			filter.mesh = secondMesh;
 			ping = true;
