@@ -16,19 +16,19 @@ public class Tongue : RenderableLine
 	{
 		// At 20000 units/s, the 450 limit is reached in about 0.0225 s, usually within one or two
 		// frames.
-		length += 20000f * Time.deltaTime;
-		if (length > 450f)
+		length += EXTEND_SPEED * Time.deltaTime;
+		if (length > MAX_LENGTH)
 		{
-			length = 450f;
+			length = MAX_LENGTH;
 		}
 		SetLength(length);
 		// Exact comparison works because the length is clamped to exactly 450.
-		return length == 450f;
+		return length == MAX_LENGTH;
 	}
 
 	internal bool Retract()
 	{
-		length -= 20000f * Time.deltaTime;
+		length -= EXTEND_SPEED * Time.deltaTime;
 		if (length < 0f)
 		{
 			length = 0f;
@@ -62,13 +62,12 @@ public class Tongue : RenderableLine
 			extended = Extend();
 			return;
 		}
-		bool flag = Retract();
-		if (flag)
+		if (Retract())
 		{
 			extended = false;
 			retracted = true;
 			// Disables itself once fully retracted; it stays idle until enabled again.
-			base.enabled = false;
+			enabled = false;
 		}
 	}
 
