@@ -24,8 +24,7 @@ public class TongueCursor : MonoBehaviour
 		// The original sprite sizes are stored once, so each update rescales from them instead of
 		// compounding.
 		sprites = GetComponentsInChildren<Sprite>();
-		Sprite[] array = sprites;
-		foreach (Sprite sprite in array)
+		foreach (Sprite sprite in sprites)
 		{
 			baseScales.Add(new Vector2(sprite.width, sprite.height));
 		}
@@ -39,7 +38,7 @@ public class TongueCursor : MonoBehaviour
 	private void Update()
 	{
 		UpdatePositionAndRotation();
-		base.transform.Rotate(0f, 0f, Speed * Time.deltaTime);
+		transform.Rotate(0f, 0f, Speed * Time.deltaTime);
 	}
 
 	private void UpdatePositionAndRotation()
@@ -48,14 +47,13 @@ public class TongueCursor : MonoBehaviour
 		{
 			return;
 		}
-		float num = 1f;
 		// Keeps the cursor the same on-screen size. At Screen.height 768 and orthographicSize 384,
-		// num is 1 and Radius is 50.
-		num = 768f / (float)Screen.height * (Camera.main.orthographicSize / 384f);
-		Radius = 50f * num;
+		// scale is 1 and Radius is 50.
+		float scale = 768f / (float)Screen.height * (Camera.main.orthographicSize / 384f);
+		Radius = 50f * scale;
 		for (int i = 0; i < sprites.Length; i++)
 		{
-			sprites[i].SetSize(baseScales[i].x * num * 0.5f, baseScales[i].y * num * 0.5f);
+			sprites[i].SetSize(baseScales[i].x * scale * 0.5f, baseScales[i].y * scale * 0.5f);
 		}
 		// The three sprites sit 120° apart on a circle of Radius around the centre.
 		sprite1.localRotation = Quaternion.Euler(0f, 0f, 0f);
@@ -65,21 +63,21 @@ public class TongueCursor : MonoBehaviour
 		{
 			// With KeepOrientation, each sprite counter-rotates by the parent's spin and its own
 			// slot angle, so it stays upright while orbiting.
-			sprite1.Rotate(0f, 0f, 0f - base.transform.eulerAngles.z);
+			sprite1.Rotate(0f, 0f, -transform.eulerAngles.z);
 		}
 		sprite2.localRotation = Quaternion.Euler(0f, 0f, 120f);
 		sprite2.localPosition = Vector3.zero;
 		sprite2.Translate(Vector3.up * Radius);
 		if (KeepOrientation)
 		{
-			sprite2.Rotate(0f, 0f, -120f - base.transform.eulerAngles.z);
+			sprite2.Rotate(0f, 0f, -120f - transform.eulerAngles.z);
 		}
 		sprite3.localRotation = Quaternion.Euler(0f, 0f, 240f);
 		sprite3.localPosition = Vector3.zero;
 		sprite3.Translate(Vector3.up * Radius);
 		if (KeepOrientation)
 		{
-			sprite3.Rotate(0f, 0f, -240f - base.transform.eulerAngles.z);
+			sprite3.Rotate(0f, 0f, -240f - transform.eulerAngles.z);
 		}
 	}
 
