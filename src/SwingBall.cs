@@ -8,15 +8,14 @@ public class SwingBall : MonoBehaviour
 
 	private void Start()
 	{
-		foreach (Transform item in base.transform)
+		foreach (Transform child in transform)
 		{
-			if (item.gameObject.name == "Anchor")
+			if (child.gameObject.name == "Anchor")
 			{
-				item.localPosition = anchorOffset;
+				child.localPosition = anchorOffset;
 				// The child named "Anchor" is placed first so its world position includes the
 				// offset; that position becomes the pivot the swinging child rotates around.
-				SwingFromAnchor component = GetComponentInChildren<SwingFromAnchor>();
-				component.anchorPosition = item.position;
+				GetComponentInChildren<SwingFromAnchor>().anchorPosition = child.position;
 			}
 		}
 		// Must run after the loop because Initialize reads anchorPosition. With no "Anchor" child,

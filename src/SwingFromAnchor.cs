@@ -26,15 +26,15 @@ public class SwingFromAnchor : MonoBehaviour
 	/// </summary>
 	public void Initialize()
 	{
-		startPosition = base.transform.position;
+		startPosition = transform.position;
 		swingAngle = MathUtils.AbsoluteAngleBetween(Vector3.up, anchorPosition - startPosition);
 		swingDistance = Vector3.Distance(anchorPosition, startPosition);
 		offset = Vector3.down * swingDistance;
 		initialized = true;
-		// f is the arc length of a full swing from -angle to +angle. Example: 45° at radius 100
-		// gives f ≈ 157, so SPEED ≈ 1.27 and one side-to-side pass takes about 0.79 s.
-		float f = 2f * (swingAngle / 180f * Mathf.PI) * swingDistance;
-		SPEED = 200f / f;
+		// A full swing runs along the arc from -angle to +angle. Example: 45° at radius 100 gives
+		// an arc length ≈ 157, so SPEED ≈ 1.27 and one side-to-side pass takes about 0.79 s.
+		float arcLength = 2f * (swingAngle / 180f * Mathf.PI) * swingDistance;
+		SPEED = 200f / arcLength;
 	}
 
 	private void Update()
@@ -57,9 +57,8 @@ public class SwingFromAnchor : MonoBehaviour
 			swingTime = 0f;
 		}
 		// SmoothStep eases near both ends, so the bob slows at its extremes like a pendulum.
-		float z = MathUtils.SmoothStep(0f - swingAngle, swingAngle, swingTime);
-		Vector3 vector = MathUtils.RotateZ(offset, z);
-		base.transform.position = anchorPosition + vector;
-		base.transform.eulerAngles = new Vector3(0f, 0f, z);
+		float angle = MathUtils.SmoothStep(-swingAngle, swingAngle, swingTime);
+		transform.position = anchorPosition + MathUtils.RotateZ(offset, angle);
+		transform.eulerAngles = new Vector3(0f, 0f, angle);
 	}
 }
