@@ -407,8 +407,8 @@ public class GroundRect : MonoBehaviour
         
         while (true) {
             
-            float grassX = base.transform.position.x-localScaleX * EDGE_MARGIN_BRUSH + currX;
-            float grassY = base.transform.position.y+localScaleY * EDGE_MARGIN_BRUSH - 15;
+            float grassX = transform.position.x-localScaleX * EDGE_MARGIN_BRUSH + currX;
+            float grassY = transform.position.y+localScaleY * EDGE_MARGIN_BRUSH - 15;
 
             // Random offset to the left, unless it gets too close to the previous grass
             float stepOffset = UnityEngine.Random.Range(-50f, -15f);
@@ -416,24 +416,24 @@ public class GroundRect : MonoBehaviour
             // GRASS_WIDTH since the previous tuft.
             if (currX + stepOffset < prevX + GRASS_WIDTH / 4f)
                 stepOffset = 0;
-            if (grassX + stepOffset < base.transform.position.x - localScaleX * EDGE_MARGIN_BRUSH + 51.1f)
-                grassX = base.transform.position.x - localScaleX * EDGE_MARGIN_BRUSH + 51.1f;
+            if (grassX + stepOffset < transform.position.x - localScaleX * EDGE_MARGIN_BRUSH + 51.1f)
+                grassX = transform.position.x - localScaleX * EDGE_MARGIN_BRUSH + 51.1f;
             else
                 grassX += stepOffset;
 
-            Vector3 spawnPos = new Vector3(grassX, grassY, base.transform.position.z + 1.0f);
+            Vector3 spawnPos = new Vector3(grassX, grassY, transform.position.z + 1.0f);
             
             // Spawn
             GameObject grassInstance = Instantiate(Grass, spawnPos, Quaternion.identity) as GameObject;
             // The grass is parented before its local z is set, so -2 is measured relative to the
             // ground.
-            grassInstance.transform.parent = base.transform;
+            grassInstance.transform.parent = transform;
             Vector3 localPos = grassInstance.transform.localPosition;
             localPos.z = -2;
             grassInstance.transform.localPosition = localPos;
 
             // currX is recomputed from where the tuft really landed, after any clamp or offset.
-            currX = (grassX-(base.transform.position.x-localScaleX * EDGE_MARGIN_BRUSH));
+            currX = (grassX-(transform.position.x-localScaleX * EDGE_MARGIN_BRUSH));
             
             // The loop stops once a tuft sits within half a grass width of the right edge; the
             // clamp below keeps the last step from going past 51.1 units short of that edge.
@@ -461,14 +461,14 @@ public class GroundRect : MonoBehaviour
             float plantWidth = UnityEngine.Random.Range(MIN_BRUSH_WIDTH, MAX_BRUSH_WIDTH);
             // The group width is cut so it does not go past the right edge plus the margin, and it
             // can turn negative near that edge.
-            if (currX+plantWidth > base.transform.localScale.x * MIN_BRUSH_DISTANCE + EDGE_MARGIN_BRUSH) {
-                plantWidth = base.transform.localScale.x * MIN_BRUSH_DISTANCE + EDGE_MARGIN_BRUSH - currX;
+            if (currX+plantWidth > transform.localScale.x * MIN_BRUSH_DISTANCE + EDGE_MARGIN_BRUSH) {
+                plantWidth = transform.localScale.x * MIN_BRUSH_DISTANCE + EDGE_MARGIN_BRUSH - currX;
             }
-            SpawnBrushGroup(currX, currX+plantWidth, base.transform.position.y + base.transform.localScale.y * EDGE_MARGIN_BRUSH);
+            SpawnBrushGroup(currX, currX+plantWidth, transform.position.y + transform.localScale.y * EDGE_MARGIN_BRUSH);
 
             currX = currX+plantWidth+UnityEngine.Random.Range(MIN_BRUSH_DISTANCE, MAX_BRUSH_DISTANCE);
             // The loop ends when no room for a minimum-width group remains.
-            if (currX > base.transform.localScale.x * MIN_BRUSH_DISTANCE + EDGE_MARGIN_BRUSH - MIN_BRUSH_WIDTH)
+            if (currX > transform.localScale.x * MIN_BRUSH_DISTANCE + EDGE_MARGIN_BRUSH - MIN_BRUSH_WIDTH)
                     break;
         }
     }
@@ -499,7 +499,7 @@ public class GroundRect : MonoBehaviour
         MathUtils.Shuffle<Vector2>(ref positions);
         foreach (Vector2 pos in positions) {
             Object Brush = UnityEngine.Random.Range(0.0f, 1.0f) < 0.5f ? BigBrush : SmallBrush;
-            Transform mine = (Instantiate(Brush, new Vector3(base.transform.position.x-base.transform.localScale.x * EDGE_MARGIN_BRUSH + pos.x, pos.y + 15, base.transform.position.z+6), Quaternion.identity) as GameObject).transform;
+            Transform mine = (Instantiate(Brush, new Vector3(transform.position.x-transform.localScale.x * EDGE_MARGIN_BRUSH + pos.x, pos.y + 15, transform.position.z+6), Quaternion.identity) as GameObject).transform;
             float randGrowth = UnityEngine.Random.Range(1.0f, MAX_BUSH_GROWTH);
             mine.localScale = mine.localScale*randGrowth;
             // Each bush is moved up by 15 units for every unit of randGrowth over one, so a bigger

@@ -10,13 +10,13 @@ public class TutorialArrow : MonoBehaviour
 
 	private void Start()
 	{
-		startPos = base.transform.position;
+		startPos = transform.position;
 	}
 
 	private void Update()
 	{
 		// Abs of cos gives a bounce that touches startPos. The period is PI/speed, about 1 s at
 		// the default 3.14.
-		base.transform.position = startPos + base.transform.up * Mathf.Abs(Mathf.Cos(Time.time * speed)) * distance;
+		transform.position = startPos + transform.up * Mathf.Abs(Mathf.Cos(Time.time * speed)) * distance;
 	}
 }
