@@ -498,19 +498,19 @@ public class GroundRect : MonoBehaviour
         // bush draws on top, differs from left-to-right.
         MathUtils.Shuffle<Vector2>(ref positions);
         foreach (Vector2 pos in positions) {
-            Object Brush = UnityEngine.Random.Range(0.0f, 1.0f) < 0.5f ? BigBrush : SmallBrush;
-            Transform mine = (Instantiate(Brush, new Vector3(transform.position.x-transform.localScale.x * EDGE_MARGIN_BRUSH + pos.x, pos.y + 15, transform.position.z+6), Quaternion.identity) as GameObject).transform;
+            Object prefab = UnityEngine.Random.Range(0.0f, 1.0f) < 0.5f ? BigBrush : SmallBrush;
+            Transform bush = (Instantiate(prefab, new Vector3(transform.position.x-transform.localScale.x * EDGE_MARGIN_BRUSH + pos.x, pos.y + 15, transform.position.z+6), Quaternion.identity) as GameObject).transform;
             float randGrowth = UnityEngine.Random.Range(1.0f, MAX_BUSH_GROWTH);
-            mine.localScale = mine.localScale*randGrowth;
+            bush.localScale = bush.localScale*randGrowth;
             // Each bush is moved up by 15 units for every unit of randGrowth over one, so a bigger
             // bush is lifted more.
-            mine.position = mine.position + Vector3.up*15*(randGrowth-1);
-            mine.rotation = Quaternion.Euler(0, 0, UnityEngine.Random.Range(-10f, 10f));
-            string name = mine.gameObject.name;
+            bush.position = bush.position + Vector3.up*15*(randGrowth-1);
+            bush.rotation = Quaternion.Euler(0, 0, UnityEngine.Random.Range(-10f, 10f));
+            string name = bush.gameObject.name;
             // Unity appends a suffix to instance names; this cuts the name at the first '(' and
             // would throw if there were none.
             name = name.Substring(0, name.IndexOf('('));
-            mine.gameObject.name = name;
+            bush.gameObject.name = name;
         }
     }
 
