@@ -126,12 +126,12 @@ public class LevelLoader : MonoBehaviour
 		
 		// The score screen is built per level; its text sprites are initialised now so they render
 		// when first shown.
-		GameObject fb = Instantiate(Resources.Load("prefabs/HUD/ScoreScreen")) as GameObject;
-		foreach(TextSprite txtS in fb.GetComponentsInChildren<TextSprite>())
+		GameObject scoreScreen = Instantiate(Resources.Load("prefabs/HUD/ScoreScreen")) as GameObject;
+		foreach(TextSprite txtS in scoreScreen.GetComponentsInChildren<TextSprite>())
 		{
 			txtS.Init();
 		}
-		fb = null;
+		scoreScreen = null;
 	}
 
 	public void SetLevels(int themeID, int startingAt)
@@ -290,10 +290,10 @@ public class LevelLoader : MonoBehaviour
         Star.numStars = 0;
         Paint.numPaint = 0;	    
 	    
-		Object res2 = Resources.Load("Levels/"+levelName);
+		Object levelFile = Resources.Load("Levels/"+levelName);
 	    // One piece per line, fields separated by ';': name, position, Euler rotation, scale, then
 	    // extra fields depending on components. An empty first field ends the file.
-	    string[] lines = (res2 as TextAsset).text.Split('\n');
+	    string[] lines = (levelFile as TextAsset).text.Split('\n');
 	    foreach(string line in lines)
 	    {
 	        string[] commands = line.Split(';');
