@@ -94,7 +94,7 @@ public class Chameleon : MonoBehaviour {
 		colorAchievementChanged = false;
 
 		swingScript = GetComponent(typeof (Swing)) as Swing;
-		tongue = GetComponentInChildren<Tongue>() as Tongue;
+		tongue = GetComponentInChildren<Tongue>();
 		if( YES ) {
 			YES = false;
 		}
@@ -161,12 +161,12 @@ public class Chameleon : MonoBehaviour {
 		go.transform.parent = Camera.main.transform;
 		go.AddComponent("MeshFilter");
 		go.AddComponent("MeshRenderer");
-		MeshFilter mr = (MeshFilter)go.GetComponent(typeof(MeshFilter));
+		MeshFilter meshFilter = (MeshFilter)go.GetComponent(typeof(MeshFilter));
 		m.bounds = new Bounds( Vector3.zero, new Vector3(20000, 20000, 20000) );
-		mr.mesh = m;
-		MeshRenderer sm = (MeshRenderer)go.GetComponent(typeof(MeshRenderer));
-		sm.bounds.SetMinMax( new Vector3(-10000, -10000, -10000), new Vector3(10000, 10000, 10000) );
-		sm.sharedMaterial = mat;
+		meshFilter.mesh = m;
+		MeshRenderer meshRenderer = (MeshRenderer)go.GetComponent(typeof(MeshRenderer));
+		meshRenderer.bounds.SetMinMax( new Vector3(-10000, -10000, -10000), new Vector3(10000, 10000, 10000) );
+		meshRenderer.sharedMaterial = mat;
 	}
 
 
