@@ -149,10 +149,9 @@ public class ChamInput : MonoBehaviour
 		mousePosition = Camera.main.ScreenToWorldPoint( Input.mousePosition );
 
 		if( player && player.TongueTransform ) {
-			Vector3 vec1 = player.TongueTransform.position;
 			// Matching the tongue's depth lets distance checks against it compare in the play
 			// plane only.
-			mousePosition.z = vec1.z;
+			mousePosition.z = player.TongueTransform.position.z;
 		} else {
 			mousePosition.z = 0.0f;
 		}
@@ -245,29 +244,29 @@ public class ChamInput : MonoBehaviour
 		RaycastHit hit;
 		// Casts from 500 units behind the pointer toward it, so anything on layers 9 or 13 under
 		// the pointer is hit.
-		var direction = mousePosition - Vector3.forward * 500.0f;
-		if( Physics.Raycast(direction, (mousePosition - direction).normalized, out hit, 500.0f, 1 << 9 | 1 << 13) )
+		var origin = mousePosition - Vector3.forward * 500.0f;
+		if( Physics.Raycast(origin, (mousePosition - origin).normalized, out hit, 500.0f, 1 << 9 | 1 << 13) )
 		{
 			// Swing launches the tongue at this position for CANT_SHOOT too, so every hit sets it.
 			anchorPosition = hit.collider.transform.position;
-			AnchorPoint an = hit.collider.GetComponent<AnchorPoint>();
-			if( an ) {
+			AnchorPoint anchor = hit.collider.GetComponent<AnchorPoint>();
+			if( anchor ) {
 				// Anchors must match the chameleon's colour and lie within 450 units of the
 				// tongue.
-				if( an.color == cham.currentColor && Vector3.Distance(an.transform.position, player.TongueTransform.position) <= 450.0f) {
+				if( anchor.color == cham.currentColor && Vector3.Distance(anchor.transform.position, player.TongueTransform.position) <= 450.0f) {
 					currentAction = Action.SHOOT_TONGUE;
 					anchorPosition = hit.collider.transform.position;
-					anchorHit = an;
+					anchorHit = anchor;
 					anchorHit.Touched();
 				}
-				else if( an != anchorHit || !anchorHit.JustTouched ) {
+				else if( anchor != anchorHit || !anchorHit.JustTouched ) {
 					anchorHit = null;
 					currentAction = Action.CANT_SHOOT;
 				}
 				else if( !anchorHit.JustTouched ) {
 					currentAction = Action.CANT_SHOOT;
 				}
-				cursorPosition = an.transform.position;
+				cursorPosition = anchor.transform.position;
 			}
 			else
 			{
