@@ -53,10 +53,10 @@ public class ChamCursor : MonoBehaviour {
 					HideWalkCursor();
 					Deactivate( Launch );
 					Activate( NoAction );
-					Vector3 pos1 = ChamInput.CursorPosition;
+					Vector3 noActionPos = ChamInput.CursorPosition;
 					// A z of -20 places the cursor in front of the level sprites.
-					pos1.z = -20;
-					NoAction.transform.position = pos1;
+					noActionPos.z = -20;
+					NoAction.transform.position = noActionPos;
 					break;
 					
 					case ChamInput.Action.SHOOT_TONGUE:
@@ -68,9 +68,9 @@ public class ChamCursor : MonoBehaviour {
 					Deactivate( Walk ); 
 					HideWalkCursor();
 					Deactivate( Launch );
-					Vector3 pos2 = ChamInput.CursorPosition;
-					pos2.z = -20;
-					TongueObject.transform.position = pos2;
+					Vector3 tonguePos = ChamInput.CursorPosition;
+					tonguePos.z = -20;
+					TongueObject.transform.position = tonguePos;
 					break;
 					
 					case ChamInput.Action.WALK:
@@ -79,9 +79,9 @@ public class ChamCursor : MonoBehaviour {
 					Deactivate( Launch );
 					Activate( Walk );
 					ShowWalkCursor();
-					Vector3 pos4 = ChamInput.CursorPosition;
-					pos4.z = -20;
-					Walk.transform.position = pos4;
+					Vector3 walkPos = ChamInput.CursorPosition;
+					walkPos.z = -20;
+					Walk.transform.position = walkPos;
 					break;
 					
 					case ChamInput.Action.LAUNCH:
@@ -90,9 +90,9 @@ public class ChamCursor : MonoBehaviour {
 					Deactivate( Walk ); 
 					HideWalkCursor();
 					Activate( Launch );
-					Vector3 pos5 = ChamInput.CursorPosition;
-					pos5.z = -20;
-					Launch.transform.position = pos5;
+					Vector3 launchPos = ChamInput.CursorPosition;
+					launchPos.z = -20;
+					Launch.transform.position = launchPos;
 					break;
 					
 					case ChamInput.Action.NO_ACTION:
