@@ -6,7 +6,7 @@ using UnityEngine;
 public class BugSpawn : Eatable, IPausable{
 	const float MAX_PULL_DISTANCE = 200;
 
-	Timer t;
+	Timer shineTimer;
 	public float SHINE_MIN = 1, SHINE_MAX = 3;
 
 	PackedSprite sprite;
@@ -43,7 +43,7 @@ public class BugSpawn : Eatable, IPausable{
 		slime = GetComponentInChildren<RenderableLine>();
 		slime.Hide();
 
-		t = TimerManager.Create(Shine, SHINE_MIN, SHINE_MAX, true, true);
+		shineTimer = TimerManager.Create(Shine, SHINE_MIN, SHINE_MAX, true, true);
 
 		sprite = GetComponentInChildren<PackedSprite>();
 
@@ -145,9 +145,9 @@ public class BugSpawn : Eatable, IPausable{
 	{
 		// Fraction of the maximum stretch, e.g. 100 units from the anchor gives 0.5 and a speed of
 		// 0.25*1000 lerped halfway to 0, which is 125.
-		float t = (anchor - transform.position).magnitude/MAX_PULL_DISTANCE;
+		float stretch = (anchor - transform.position).magnitude/MAX_PULL_DISTANCE;
 		rigidbody.velocity = (origin - transform.position).normalized*
-			Mathf.Lerp(Mathf.Pow(1-t,2)*1000f,0,t);
+			Mathf.Lerp(Mathf.Pow(1-stretch,2)*1000f,0,stretch);
 			pullStage = 2;
 
 		if(sprite.CurAnimIndex < 2)
@@ -163,8 +163,8 @@ public class BugSpawn : Eatable, IPausable{
 
 		// The hanging animations play faster the further the bug is stretched, from 24 to 72
 		// frames per second.
-		sprite.animations[2].framerate = Mathf.Lerp(24,72, t);
-		sprite.animations[3].framerate = Mathf.Lerp(24,72, t);
+		sprite.animations[2].framerate = Mathf.Lerp(24,72, stretch);
+		sprite.animations[3].framerate = Mathf.Lerp(24,72, stretch);
 
 		transform.rotation = Quaternion.Euler(0, 0, MathUtils.AbsoluteAngleBetween(-Vector3.right, (origin - transform.position).normalized));
 
@@ -200,10 +200,10 @@ public class BugSpawn : Eatable, IPausable{
 	void OnDestroy()
 	{
 		PauseManager.Unregister(this);
-		if(t != null)
+		if(shineTimer != null)
 		{
-			t.Stop();
-			t = null;
+			shineTimer.Stop();
+			shineTimer = null;
 		}
 	}
 
