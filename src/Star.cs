@@ -52,10 +52,10 @@ public class Star : MonoBehaviour {
 		go = new GameObject("Inivisible Triangle");
 		go.AddComponent("MeshFilter");
 		go.AddComponent("MeshRenderer");
-		MeshFilter mf = go.GetComponent<MeshFilter>() as MeshFilter;
+		MeshFilter mf = go.GetComponent<MeshFilter>();
 		mf.mesh = m;
 		
-		MeshRenderer mr = go.GetComponent<MeshRenderer>() as MeshRenderer;
+		MeshRenderer mr = go.GetComponent<MeshRenderer>();
 		mr.bounds.SetMinMax(new Vector3(-10000f, -10000f, -10000f), new Vector3(10000f, 10000f, 10000f));
 		m.bounds = new Bounds(Vector3.zero, new Vector3(20000f, 20000f, 20000f));
 		mr.sharedMaterial = mat;
