@@ -334,9 +334,6 @@ public class Swing : MonoBehaviour, IPausable
         launchVelocity = rigidbody.velocity;
         rigidbody.velocity = Vector3.zero;
 
-        Vector3 anchorPos = anchor.transform.position;
-        anchorPos.z = transform.position.z;
-
         launchAnchor = anchor;
     }
 
@@ -455,8 +452,7 @@ public class Swing : MonoBehaviour, IPausable
                     // The player is held on the cannon anchor. Gravity in this script would
                     // otherwise add speed that later feeds Launch.
                     newPosition = launchAnchor.transform.position;
-                    Vector3 pos = transform.position;
-                    newPosition.z = pos.z;
+                    newPosition.z = transform.position.z;
                     rigidbody.velocity = Vector3.zero;
                     cameraFollowing.CalculateViewPositionStationary(false);
 
@@ -618,19 +614,18 @@ public class Swing : MonoBehaviour, IPausable
                     {
                         AudioManager.Play(voice, AudioManager.SFX.VOICE_CURIOUS, 0.25f);
 
-                        var euler = chamSprite.transform.localRotation;
-                        Vector3 euler2 = euler.eulerAngles;
+                        Vector3 euler = chamSprite.transform.localRotation.eulerAngles;
 
                         if (bug.transform.position.x < transform.position.x)
                         {
-                            euler2.y = 180f;
+                            euler.y = 180f;
                         }
                         else
                         {
-                            euler2.y = 0f;
+                            euler.y = 0f;
                         }
 
-                        chamSprite.transform.localRotation = Quaternion.Euler(euler2);
+                        chamSprite.transform.localRotation = Quaternion.Euler(euler);
 
                         chamSprite.PlayAnim("Curious");
                         Invoke("ShootForBug", 0.35f);
@@ -1113,8 +1108,7 @@ public class Swing : MonoBehaviour, IPausable
 
     void PlayWhoosh()
     {
-        int rand = Random.Range(0, 4);
-        switch (rand)
+        switch (Random.Range(0, 4))
         {
             case 0: AudioManager.Play(audio, AudioManager.SFX.WHOOSH_NORMAL, 0.75f, 0.1f, false); break;
             case 1: AudioManager.Play(audio, AudioManager.SFX.WHOOSH_PITCH, 0.5f, 0.1f, false); break;
@@ -1383,7 +1377,7 @@ public class Swing : MonoBehaviour, IPausable
             case AnchorPoint.AnchorType.FLING:
                 groundNormal = GroundNormal.LEFT;
                 ropeScript.accelerateSwing = false;
-                AudioManager.Play(audio, (AudioManager.SFX)(Random.value >= 0.5f ? AudioManager.SFX.THROW_FLING_1 : AudioManager.SFX.THROW_FLING_2), 0.25f);
+                AudioManager.Play(audio, Random.value >= 0.5f ? AudioManager.SFX.THROW_FLING_1 : AudioManager.SFX.THROW_FLING_2, 0.25f);
                 break;
         }
 
@@ -1521,11 +1515,10 @@ public class Swing : MonoBehaviour, IPausable
         {
             landed++;
         }
-        Vector3 gDir = Vector3.up;
         Vector3 vel = rigidbody.velocity;
         // This is the angle between straight up and the reverse of the velocity. A vertical drop
         // gives about 0 and so lands. Anything more than 16 degrees off vertical starts a roll.
-        float groundDot = Mathf.Abs(MathUtils.AbsoluteAngleBetween(gDir, -vel.normalized));
+        float groundDot = Mathf.Abs(MathUtils.AbsoluteAngleBetween(Vector3.up, -vel.normalized));
 
         rollCount = 0;
 
@@ -1543,8 +1536,7 @@ public class Swing : MonoBehaviour, IPausable
                 rollCount++;
             }
             Vector3 relPosRoll = rollParticle.transform.localPosition;
-            Quaternion particleRotRoll = rollParticle.transform.localRotation;
-            Vector3 particleRotEulersRoll = particleRotRoll.eulerAngles;
+            Vector3 particleRotEulersRoll = rollParticle.transform.localRotation.eulerAngles;
             if (rigidbody.velocity.x < 0)
             {
                 relPosRoll.x = Mathf.Abs(relPosRoll.x);
@@ -1573,13 +1565,12 @@ public class Swing : MonoBehaviour, IPausable
             CheckStuck();
         }
 
-        var chamEulers = chamSprite.transform.localRotation;
-        Vector3 cameaEulers = chamEulers.eulerAngles;
+        Vector3 chamEulers = chamSprite.transform.localRotation.eulerAngles;
         // The pitch and roll left from swinging are removed, and the y flip that shows facing is
         // kept.
-        cameaEulers.x = cameaEulers.z = 0;
+        chamEulers.x = chamEulers.z = 0;
 
-        chamSprite.transform.localRotation = Quaternion.Euler(cameaEulers);
+        chamSprite.transform.localRotation = Quaternion.Euler(chamEulers);
 
         iState = State.STATIONARY;
 
@@ -1663,7 +1654,7 @@ public class Swing : MonoBehaviour, IPausable
 
         // The player is kept at least 40 units inside the camera's horizontal bounds, and
         // horizontal velocity is cleared at the edge.
-        if (transform.position.x < (float)(cameraFollowing.XMIN + 40f))
+        if (transform.position.x < cameraFollowing.XMIN + 40f)
         {
             transform.position = transform.position + (cameraFollowing.XMIN + 40f - transform.position.x) * Vector3.right;
             Vector3 linVelocityLeft = rigidbody.velocity;
@@ -1672,7 +1663,7 @@ public class Swing : MonoBehaviour, IPausable
         }
         else if (transform.position.x > cameraFollowing.XMAX - 40f)
         {
-            transform.position = transform.position - (transform.position.x - (float)cameraFollowing.XMAX + 40f) * Vector3.right;
+            transform.position = transform.position - (transform.position.x - cameraFollowing.XMAX + 40f) * Vector3.right;
             Vector3 linVelocityRight = rigidbody.velocity;
             linVelocityRight.x = 0;
             rigidbody.velocity = linVelocityRight;
