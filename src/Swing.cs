@@ -1518,7 +1518,7 @@ public class Swing : MonoBehaviour, IPausable
         Vector3 vel = rigidbody.velocity;
         // This is the angle between straight up and the reverse of the velocity. A vertical drop
         // gives about 0 and so lands. Anything more than 16 degrees off vertical starts a roll.
-        float groundDot = Mathf.Abs(MathUtils.AbsoluteAngleBetween(Vector3.up, -vel.normalized));
+        float landingAngle = Mathf.Abs(MathUtils.AbsoluteAngleBetween(Vector3.up, -vel.normalized));
 
         rollCount = 0;
 
@@ -1526,7 +1526,7 @@ public class Swing : MonoBehaviour, IPausable
         {
             Instantiate(LandParticle, transform.position, Quaternion.identity);
         }
-        if (groundDot > 16f)
+        if (landingAngle > 16f)
         {
             rollCount = 1;
             // rollCount counts as 2 when the horizontal speed is above EXTRA_ROLL_AT (580). Only
@@ -1779,15 +1779,15 @@ public class Swing : MonoBehaviour, IPausable
     {
         Vector3 ret = Vector3.zero;
 
-        Vector3 launchRadius = Vector3.zero;
-        launchRadius.y = anchor.Value.y;
-        launchRadius.x = anchor.Value.x;
+        Vector3 target = Vector3.zero;
+        target.y = anchor.Value.y;
+        target.x = anchor.Value.x;
 
         // Quadratic ease from launchPosition to the anchor. At t = 0.5 the player has covered a
         // quarter of the way, and at t = 1 it is at the anchor. z stays 0 here because Update
         // forces z to -5 afterwards.
-        ret.x = launchPosition.x + (launchRadius.x - launchPosition.x) * t * t;
-        ret.y = launchPosition.y + (launchRadius.y - launchPosition.y) * t * t;
+        ret.x = launchPosition.x + (target.x - launchPosition.x) * t * t;
+        ret.y = launchPosition.y + (target.y - launchPosition.y) * t * t;
 
         return ret;
     }
@@ -1800,15 +1800,15 @@ public class Swing : MonoBehaviour, IPausable
     {
         Vector3 ret = Vector3.zero;
 
-        Vector3 launchRadius = Vector3.zero;
-        launchRadius.y = anchor.Value.y;
-        launchRadius.x = anchor.Value.x;
+        Vector3 target = Vector3.zero;
+        target.y = anchor.Value.y;
+        target.x = anchor.Value.x;
 
         // The true derivative of the ease would be 2*(anchor - launch)*t. It is missing the factor
         // 2, but every caller normalizes the result or clamps its magnitude, so only its direction
         // carries meaning.
-        ret.x = (launchRadius.x - launchPosition.x) * t;
-        ret.y = (launchRadius.y - launchPosition.y) * t;
+        ret.x = (target.x - launchPosition.x) * t;
+        ret.y = (target.y - launchPosition.y) * t;
 
         return ret;
     }
@@ -1825,7 +1825,7 @@ public class Swing : MonoBehaviour, IPausable
             // The dots use the stored launch speed in the pointer's direction, the same speed
             // Launch applies. They sample the path every 0.1 s from 0.1 to 0.9 s with the same
             // gravity of 735.75 as Update.
-            Vector3 launchVelocity = this.launchVelocity.magnitude * (ChamInput.MousePosition - anchor.Value).normalized;
+            Vector3 aimVelocity = launchVelocity.magnitude * (ChamInput.MousePosition - anchor.Value).normalized;
 
             for (int i = 0; i < NUM_TRAIL_DOTS; i++)
             {
@@ -1834,8 +1834,8 @@ public class Swing : MonoBehaviour, IPausable
                 Vector3 pos = Vector3.zero;
                 // Ballistic formula y = y0 + v*t - g*t²/2 with g = 735.75. At t = 0.5 with vy =
                 // 600, that gives y0 + 300 - 91.97.
-                pos.y = transform.position.y + launchVelocity.y * currentTime - 0.5f * 735.75f * currentTime * currentTime;
-                pos.x = transform.position.x + launchVelocity.x * currentTime;
+                pos.y = transform.position.y + aimVelocity.y * currentTime - 0.5f * 735.75f * currentTime * currentTime;
+                pos.x = transform.position.x + aimVelocity.x * currentTime;
                 pos.z = transform.position.z + 20f;
                 trailDots[i].transform.position = pos;
             }
