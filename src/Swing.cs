@@ -552,7 +552,7 @@ public class Swing : MonoBehaviour, IPausable
                     {
                         caughtBug.Pull(tongueTransform.position);
                         anchor = caughtBug.transform.position;
-                        if (Vector3.Distance(tongueTransform.position, caughtBug.transform.position) < MIN_ROLL_SPEED)
+                        if (Vector3.Distance(tongueTransform.position, caughtBug.transform.position) < 50f)
                         {
                             if (caughtBug is BugSpawn)
                             {
@@ -637,8 +637,8 @@ public class Swing : MonoBehaviour, IPausable
                         // The ground rect's edges are taken as centre ± localScaleX * 50, and the
                         // roll is stopped 25 units before either edge. The same * 50 + 30 rule
                         // gives the standing height elsewhere.
-                        float minPos = sittingOn.transform.position.x - sittingOn.localScaleX * MIN_ROLL_SPEED;
-                        float maxPos = sittingOn.transform.position.x + sittingOn.localScaleX * MIN_ROLL_SPEED;
+                        float minPos = sittingOn.transform.position.x - sittingOn.localScaleX * 50f;
+                        float maxPos = sittingOn.transform.position.x + sittingOn.localScaleX * 50f;
 
                         if (transform.position.x < minPos + 25f && vel.x < 0.0f)
                         {
@@ -679,7 +679,7 @@ public class Swing : MonoBehaviour, IPausable
                     {
                         vel.y = 0;
 
-                        newPosition.y = sittingOn.transform.position.y + (sittingOn.localScaleY * MIN_ROLL_SPEED) + 30;
+                        newPosition.y = sittingOn.transform.position.y + (sittingOn.localScaleY * 50f) + 30;
                         chamSprite.PlayAnim("Roll");
                     }
                     else if (Mathf.Abs(vel.x) <= MIN_ROLL_SPEED && chamSprite.CurAnimIndex == 12)
@@ -694,7 +694,7 @@ public class Swing : MonoBehaviour, IPausable
                     {
                         shouldCheckForBug = false;
                         CheckForBug();
-                        newPosition.y = sittingOn.transform.position.y + (sittingOn.localScaleY * MIN_ROLL_SPEED) + 30;
+                        newPosition.y = sittingOn.transform.position.y + (sittingOn.localScaleY * 50f) + 30;
                         vel.y = 0;
                         CheckStuck();
                     }
@@ -724,10 +724,10 @@ public class Swing : MonoBehaviour, IPausable
                         }
                     }
                     //Height check, keep standing on the floor
-                    if (newPosition.y < sittingOn.transform.position.y + (sittingOn.localScaleY * MIN_ROLL_SPEED) + 30)
+                    if (newPosition.y < sittingOn.transform.position.y + (sittingOn.localScaleY * 50f) + 30)
                     {
                         grounded = true;
-                        newPosition.y = sittingOn.transform.position.y + (sittingOn.localScaleY * MIN_ROLL_SPEED) + 30;
+                        newPosition.y = sittingOn.transform.position.y + (sittingOn.localScaleY * 50f) + 30;
                         vel.y = 0;
                         rigidbody.velocity = vel;
                     }
@@ -823,7 +823,7 @@ public class Swing : MonoBehaviour, IPausable
                     cameraFollowing.CalculateViewPositionSwinging(anchor.Value, RADIUS, stuckTo.type);
                     // Slack lerps from 50 at the anchor to 12.5 at RADIUS distance. Past RADIUS
                     // the lerp clamps at 12.5.
-                    tongue.slackPower = Mathf.Lerp(MIN_ROLL_SPEED, 12.5f, Vector3.Distance(transform.position, anchor.Value) / RADIUS);
+                    tongue.slackPower = Mathf.Lerp(50f, 12.5f, Vector3.Distance(transform.position, anchor.Value) / RADIUS);
 
                     #region Swing noise
                     // The whoosh plays once per pass, near the bottom of the swing, above 600. It
@@ -845,7 +845,7 @@ public class Swing : MonoBehaviour, IPausable
                         GroundRect ground = hit.collider.GetComponent<GroundRect>();
                         if (ground)
                         {
-                            Instantiate(DustParticle, hit.point - transform.forward * MIN_ROLL_SPEED, Quaternion.Euler(0, hit.normal.x > 0 ? 90 : -90, 0));
+                            Instantiate(DustParticle, hit.point - transform.forward * 50f, Quaternion.Euler(0, hit.normal.x > 0 ? 90 : -90, 0));
 
                             Vector3 vel = rigidbody.velocity;
                             vel.x = 0;
@@ -958,7 +958,7 @@ public class Swing : MonoBehaviour, IPausable
 
                             if (ground)
                             {
-                                Instantiate(DustParticle, sideHit.point - transform.forward * MIN_ROLL_SPEED, Quaternion.Euler(0, sideHit.normal.x > 0 ? 90 : -90, 0));
+                                Instantiate(DustParticle, sideHit.point - transform.forward * 50f, Quaternion.Euler(0, sideHit.normal.x > 0 ? 90 : -90, 0));
 
                                 AudioManager.Play(audio, AudioManager.SFX.GROND_PLOF);
 
@@ -1475,7 +1475,7 @@ public class Swing : MonoBehaviour, IPausable
 
         // The cursor is pulled in front of the scene and lifted 50 units above the walk target.
         walkCursorTarget.z = -50.0f;
-        walkCursorTarget.y += MIN_ROLL_SPEED;
+        walkCursorTarget.y += 50f;
         walkCursor.transform.position = walkCursorTarget + Vector3.up * Mathf.Abs(Mathf.Cos(Time.time * 6.28f) * 20.0f);
         AudioManager.Play(AudioManager.SFX.FLOWER_DUD, 0.5f);
     }
@@ -1592,10 +1592,9 @@ public class Swing : MonoBehaviour, IPausable
 
         if (Vector3.Distance(tongueTransform.position, bug.transform.position) < 180f)
         {
-            // MIN_ROLL_SPEED (50) also serves as the eating distance: within 50 units the bug is
-            // eaten at once. Within 180 units with a clear line, eating is only scheduled through
-            // goingToEatBug.
-            if (Vector3.Distance(tongueTransform.position, bug.transform.position) < MIN_ROLL_SPEED)
+            // Within 50 units the bug is eaten at once. Within 180 units with a clear line, eating
+            // is only scheduled through goingToEatBug.
+            if (Vector3.Distance(tongueTransform.position, bug.transform.position) < 50f)
             {
                 eatingBug = true;
                 EatBug();
