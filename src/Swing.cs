@@ -357,8 +357,8 @@ public class Swing : MonoBehaviour, IPausable
 
     private void ZipTo()
     {
-        // Layer numbers are literal here; 8 matches GROUND_LAYER. Die sets the same ignore.
-        Physics.IgnoreLayerCollision(8, 11, true);
+        // Die sets the same ignore.
+        Physics.IgnoreLayerCollision(GROUND_LAYER, 11, true);
         if (iState == State.STATIONARY)
         {
             if(sittingOn){
@@ -1855,7 +1855,7 @@ public class Swing : MonoBehaviour, IPausable
        chamSprite.PlayAnim("Fall");
        iState = State.DEAD;
        grounded = false;
-       Physics.IgnoreLayerCollision(8, 11, true);
+       Physics.IgnoreLayerCollision(GROUND_LAYER, 11, true);
        Invoke("Reset", 1f);
     }
 
