@@ -1225,7 +1225,6 @@ public class Swing : MonoBehaviour, IPausable
         anchor = null;
         launched = false;
         checkDist = 0;
-        anchor = null;
 
         if (rigidbody.velocity.magnitude > 600f && Random.value < 0.5f)
         {
