@@ -334,9 +334,6 @@ public class Swing : MonoBehaviour, IPausable
         launchVelocity = rigidbody.velocity;
         rigidbody.velocity = Vector3.zero;
 
-        Vector3 anchorPos = anchor.transform.position;
-        anchorPos.z = transform.position.z;
-
         launchAnchor = anchor;
     }
 
@@ -360,8 +357,8 @@ public class Swing : MonoBehaviour, IPausable
 
     private void ZipTo()
     {
-        // Layer numbers are literal here; 8 matches GROUND_LAYER. Die sets the same ignore.
-        Physics.IgnoreLayerCollision(8, 11, true);
+        // Die sets the same ignore.
+        Physics.IgnoreLayerCollision(GROUND_LAYER, 11, true);
         if (iState == State.STATIONARY)
         {
             if(sittingOn){
@@ -455,8 +452,7 @@ public class Swing : MonoBehaviour, IPausable
                     // The player is held on the cannon anchor. Gravity in this script would
                     // otherwise add speed that later feeds Launch.
                     newPosition = launchAnchor.transform.position;
-                    Vector3 pos = transform.position;
-                    newPosition.z = pos.z;
+                    newPosition.z = transform.position.z;
                     rigidbody.velocity = Vector3.zero;
                     cameraFollowing.CalculateViewPositionStationary(false);
 
@@ -556,7 +552,7 @@ public class Swing : MonoBehaviour, IPausable
                     {
                         caughtBug.Pull(tongueTransform.position);
                         anchor = caughtBug.transform.position;
-                        if (Vector3.Distance(tongueTransform.position, caughtBug.transform.position) < MIN_ROLL_SPEED)
+                        if (Vector3.Distance(tongueTransform.position, caughtBug.transform.position) < 50f)
                         {
                             if (caughtBug is BugSpawn)
                             {
@@ -618,19 +614,18 @@ public class Swing : MonoBehaviour, IPausable
                     {
                         AudioManager.Play(voice, AudioManager.SFX.VOICE_CURIOUS, 0.25f);
 
-                        var euler = chamSprite.transform.localRotation;
-                        Vector3 euler2 = euler.eulerAngles;
+                        Vector3 euler = chamSprite.transform.localRotation.eulerAngles;
 
                         if (bug.transform.position.x < transform.position.x)
                         {
-                            euler2.y = 180f;
+                            euler.y = 180f;
                         }
                         else
                         {
-                            euler2.y = 0f;
+                            euler.y = 0f;
                         }
 
-                        chamSprite.transform.localRotation = Quaternion.Euler(euler2);
+                        chamSprite.transform.localRotation = Quaternion.Euler(euler);
 
                         chamSprite.PlayAnim("Curious");
                         Invoke("ShootForBug", 0.35f);
@@ -642,8 +637,8 @@ public class Swing : MonoBehaviour, IPausable
                         // The ground rect's edges are taken as centre ± localScaleX * 50, and the
                         // roll is stopped 25 units before either edge. The same * 50 + 30 rule
                         // gives the standing height elsewhere.
-                        float minPos = sittingOn.transform.position.x - sittingOn.localScaleX * MIN_ROLL_SPEED;
-                        float maxPos = sittingOn.transform.position.x + sittingOn.localScaleX * MIN_ROLL_SPEED;
+                        float minPos = sittingOn.transform.position.x - sittingOn.localScaleX * 50f;
+                        float maxPos = sittingOn.transform.position.x + sittingOn.localScaleX * 50f;
 
                         if (transform.position.x < minPos + 25f && vel.x < 0.0f)
                         {
@@ -684,7 +679,7 @@ public class Swing : MonoBehaviour, IPausable
                     {
                         vel.y = 0;
 
-                        newPosition.y = sittingOn.transform.position.y + (sittingOn.localScaleY * MIN_ROLL_SPEED) + 30;
+                        newPosition.y = sittingOn.transform.position.y + (sittingOn.localScaleY * 50f) + 30;
                         chamSprite.PlayAnim("Roll");
                     }
                     else if (Mathf.Abs(vel.x) <= MIN_ROLL_SPEED && chamSprite.CurAnimIndex == 12)
@@ -699,7 +694,7 @@ public class Swing : MonoBehaviour, IPausable
                     {
                         shouldCheckForBug = false;
                         CheckForBug();
-                        newPosition.y = sittingOn.transform.position.y + (sittingOn.localScaleY * MIN_ROLL_SPEED) + 30;
+                        newPosition.y = sittingOn.transform.position.y + (sittingOn.localScaleY * 50f) + 30;
                         vel.y = 0;
                         CheckStuck();
                     }
@@ -729,10 +724,10 @@ public class Swing : MonoBehaviour, IPausable
                         }
                     }
                     //Height check, keep standing on the floor
-                    if (newPosition.y < sittingOn.transform.position.y + (sittingOn.localScaleY * MIN_ROLL_SPEED) + 30)
+                    if (newPosition.y < sittingOn.transform.position.y + (sittingOn.localScaleY * 50f) + 30)
                     {
                         grounded = true;
-                        newPosition.y = sittingOn.transform.position.y + (sittingOn.localScaleY * MIN_ROLL_SPEED) + 30;
+                        newPosition.y = sittingOn.transform.position.y + (sittingOn.localScaleY * 50f) + 30;
                         vel.y = 0;
                         rigidbody.velocity = vel;
                     }
@@ -828,7 +823,7 @@ public class Swing : MonoBehaviour, IPausable
                     cameraFollowing.CalculateViewPositionSwinging(anchor.Value, RADIUS, stuckTo.type);
                     // Slack lerps from 50 at the anchor to 12.5 at RADIUS distance. Past RADIUS
                     // the lerp clamps at 12.5.
-                    tongue.slackPower = Mathf.Lerp(MIN_ROLL_SPEED, 12.5f, Vector3.Distance(transform.position, anchor.Value) / RADIUS);
+                    tongue.slackPower = Mathf.Lerp(50f, 12.5f, Vector3.Distance(transform.position, anchor.Value) / RADIUS);
 
                     #region Swing noise
                     // The whoosh plays once per pass, near the bottom of the swing, above 600. It
@@ -850,7 +845,7 @@ public class Swing : MonoBehaviour, IPausable
                         GroundRect ground = hit.collider.GetComponent<GroundRect>();
                         if (ground)
                         {
-                            Instantiate(DustParticle, hit.point - transform.forward * MIN_ROLL_SPEED, Quaternion.Euler(0, hit.normal.x > 0 ? 90 : -90, 0));
+                            Instantiate(DustParticle, hit.point - transform.forward * 50f, Quaternion.Euler(0, hit.normal.x > 0 ? 90 : -90, 0));
 
                             Vector3 vel = rigidbody.velocity;
                             vel.x = 0;
@@ -963,7 +958,7 @@ public class Swing : MonoBehaviour, IPausable
 
                             if (ground)
                             {
-                                Instantiate(DustParticle, sideHit.point - transform.forward * MIN_ROLL_SPEED, Quaternion.Euler(0, sideHit.normal.x > 0 ? 90 : -90, 0));
+                                Instantiate(DustParticle, sideHit.point - transform.forward * 50f, Quaternion.Euler(0, sideHit.normal.x > 0 ? 90 : -90, 0));
 
                                 AudioManager.Play(audio, AudioManager.SFX.GROND_PLOF);
 
@@ -1113,8 +1108,7 @@ public class Swing : MonoBehaviour, IPausable
 
     void PlayWhoosh()
     {
-        int rand = Random.Range(0, 4);
-        switch (rand)
+        switch (Random.Range(0, 4))
         {
             case 0: AudioManager.Play(audio, AudioManager.SFX.WHOOSH_NORMAL, 0.75f, 0.1f, false); break;
             case 1: AudioManager.Play(audio, AudioManager.SFX.WHOOSH_PITCH, 0.5f, 0.1f, false); break;
@@ -1231,7 +1225,6 @@ public class Swing : MonoBehaviour, IPausable
         anchor = null;
         launched = false;
         checkDist = 0;
-        anchor = null;
 
         if (rigidbody.velocity.magnitude > 600f && Random.value < 0.5f)
         {
@@ -1383,7 +1376,7 @@ public class Swing : MonoBehaviour, IPausable
             case AnchorPoint.AnchorType.FLING:
                 groundNormal = GroundNormal.LEFT;
                 ropeScript.accelerateSwing = false;
-                AudioManager.Play(audio, (AudioManager.SFX)(Random.value >= 0.5f ? AudioManager.SFX.THROW_FLING_1 : AudioManager.SFX.THROW_FLING_2), 0.25f);
+                AudioManager.Play(audio, Random.value >= 0.5f ? AudioManager.SFX.THROW_FLING_1 : AudioManager.SFX.THROW_FLING_2, 0.25f);
                 break;
         }
 
@@ -1481,7 +1474,7 @@ public class Swing : MonoBehaviour, IPausable
 
         // The cursor is pulled in front of the scene and lifted 50 units above the walk target.
         walkCursorTarget.z = -50.0f;
-        walkCursorTarget.y += MIN_ROLL_SPEED;
+        walkCursorTarget.y += 50f;
         walkCursor.transform.position = walkCursorTarget + Vector3.up * Mathf.Abs(Mathf.Cos(Time.time * 6.28f) * 20.0f);
         AudioManager.Play(AudioManager.SFX.FLOWER_DUD, 0.5f);
     }
@@ -1521,11 +1514,10 @@ public class Swing : MonoBehaviour, IPausable
         {
             landed++;
         }
-        Vector3 gDir = Vector3.up;
         Vector3 vel = rigidbody.velocity;
         // This is the angle between straight up and the reverse of the velocity. A vertical drop
         // gives about 0 and so lands. Anything more than 16 degrees off vertical starts a roll.
-        float groundDot = Mathf.Abs(MathUtils.AbsoluteAngleBetween(gDir, -vel.normalized));
+        float landingAngle = Mathf.Abs(MathUtils.AbsoluteAngleBetween(Vector3.up, -vel.normalized));
 
         rollCount = 0;
 
@@ -1533,7 +1525,7 @@ public class Swing : MonoBehaviour, IPausable
         {
             Instantiate(LandParticle, transform.position, Quaternion.identity);
         }
-        if (groundDot > 16f)
+        if (landingAngle > 16f)
         {
             rollCount = 1;
             // rollCount counts as 2 when the horizontal speed is above EXTRA_ROLL_AT (580). Only
@@ -1543,8 +1535,7 @@ public class Swing : MonoBehaviour, IPausable
                 rollCount++;
             }
             Vector3 relPosRoll = rollParticle.transform.localPosition;
-            Quaternion particleRotRoll = rollParticle.transform.localRotation;
-            Vector3 particleRotEulersRoll = particleRotRoll.eulerAngles;
+            Vector3 particleRotEulersRoll = rollParticle.transform.localRotation.eulerAngles;
             if (rigidbody.velocity.x < 0)
             {
                 relPosRoll.x = Mathf.Abs(relPosRoll.x);
@@ -1573,13 +1564,12 @@ public class Swing : MonoBehaviour, IPausable
             CheckStuck();
         }
 
-        var chamEulers = chamSprite.transform.localRotation;
-        Vector3 cameaEulers = chamEulers.eulerAngles;
+        Vector3 chamEulers = chamSprite.transform.localRotation.eulerAngles;
         // The pitch and roll left from swinging are removed, and the y flip that shows facing is
         // kept.
-        cameaEulers.x = cameaEulers.z = 0;
+        chamEulers.x = chamEulers.z = 0;
 
-        chamSprite.transform.localRotation = Quaternion.Euler(cameaEulers);
+        chamSprite.transform.localRotation = Quaternion.Euler(chamEulers);
 
         iState = State.STATIONARY;
 
@@ -1601,10 +1591,9 @@ public class Swing : MonoBehaviour, IPausable
 
         if (Vector3.Distance(tongueTransform.position, bug.transform.position) < 180f)
         {
-            // MIN_ROLL_SPEED (50) also serves as the eating distance: within 50 units the bug is
-            // eaten at once. Within 180 units with a clear line, eating is only scheduled through
-            // goingToEatBug.
-            if (Vector3.Distance(tongueTransform.position, bug.transform.position) < MIN_ROLL_SPEED)
+            // Within 50 units the bug is eaten at once. Within 180 units with a clear line, eating
+            // is only scheduled through goingToEatBug.
+            if (Vector3.Distance(tongueTransform.position, bug.transform.position) < 50f)
             {
                 eatingBug = true;
                 EatBug();
@@ -1663,7 +1652,7 @@ public class Swing : MonoBehaviour, IPausable
 
         // The player is kept at least 40 units inside the camera's horizontal bounds, and
         // horizontal velocity is cleared at the edge.
-        if (transform.position.x < (float)(cameraFollowing.XMIN + 40f))
+        if (transform.position.x < cameraFollowing.XMIN + 40f)
         {
             transform.position = transform.position + (cameraFollowing.XMIN + 40f - transform.position.x) * Vector3.right;
             Vector3 linVelocityLeft = rigidbody.velocity;
@@ -1672,7 +1661,7 @@ public class Swing : MonoBehaviour, IPausable
         }
         else if (transform.position.x > cameraFollowing.XMAX - 40f)
         {
-            transform.position = transform.position - (transform.position.x - (float)cameraFollowing.XMAX + 40f) * Vector3.right;
+            transform.position = transform.position - (transform.position.x - cameraFollowing.XMAX + 40f) * Vector3.right;
             Vector3 linVelocityRight = rigidbody.velocity;
             linVelocityRight.x = 0;
             rigidbody.velocity = linVelocityRight;
@@ -1788,15 +1777,15 @@ public class Swing : MonoBehaviour, IPausable
     {
         Vector3 ret = Vector3.zero;
 
-        Vector3 launchRadius = Vector3.zero;
-        launchRadius.y = anchor.Value.y;
-        launchRadius.x = anchor.Value.x;
+        Vector3 target = Vector3.zero;
+        target.y = anchor.Value.y;
+        target.x = anchor.Value.x;
 
         // Quadratic ease from launchPosition to the anchor. At t = 0.5 the player has covered a
         // quarter of the way, and at t = 1 it is at the anchor. z stays 0 here because Update
         // forces z to -5 afterwards.
-        ret.x = launchPosition.x + (launchRadius.x - launchPosition.x) * t * t;
-        ret.y = launchPosition.y + (launchRadius.y - launchPosition.y) * t * t;
+        ret.x = launchPosition.x + (target.x - launchPosition.x) * t * t;
+        ret.y = launchPosition.y + (target.y - launchPosition.y) * t * t;
 
         return ret;
     }
@@ -1809,15 +1798,15 @@ public class Swing : MonoBehaviour, IPausable
     {
         Vector3 ret = Vector3.zero;
 
-        Vector3 launchRadius = Vector3.zero;
-        launchRadius.y = anchor.Value.y;
-        launchRadius.x = anchor.Value.x;
+        Vector3 target = Vector3.zero;
+        target.y = anchor.Value.y;
+        target.x = anchor.Value.x;
 
         // The true derivative of the ease would be 2*(anchor - launch)*t. It is missing the factor
         // 2, but every caller normalizes the result or clamps its magnitude, so only its direction
         // carries meaning.
-        ret.x = (launchRadius.x - launchPosition.x) * t;
-        ret.y = (launchRadius.y - launchPosition.y) * t;
+        ret.x = (target.x - launchPosition.x) * t;
+        ret.y = (target.y - launchPosition.y) * t;
 
         return ret;
     }
@@ -1834,7 +1823,7 @@ public class Swing : MonoBehaviour, IPausable
             // The dots use the stored launch speed in the pointer's direction, the same speed
             // Launch applies. They sample the path every 0.1 s from 0.1 to 0.9 s with the same
             // gravity of 735.75 as Update.
-            Vector3 launchVelocity = this.launchVelocity.magnitude * (ChamInput.MousePosition - anchor.Value).normalized;
+            Vector3 aimVelocity = launchVelocity.magnitude * (ChamInput.MousePosition - anchor.Value).normalized;
 
             for (int i = 0; i < NUM_TRAIL_DOTS; i++)
             {
@@ -1843,8 +1832,8 @@ public class Swing : MonoBehaviour, IPausable
                 Vector3 pos = Vector3.zero;
                 // Ballistic formula y = y0 + v*t - g*t²/2 with g = 735.75. At t = 0.5 with vy =
                 // 600, that gives y0 + 300 - 91.97.
-                pos.y = transform.position.y + launchVelocity.y * currentTime - 0.5f * 735.75f * currentTime * currentTime;
-                pos.x = transform.position.x + launchVelocity.x * currentTime;
+                pos.y = transform.position.y + aimVelocity.y * currentTime - 0.5f * 735.75f * currentTime * currentTime;
+                pos.x = transform.position.x + aimVelocity.x * currentTime;
                 pos.z = transform.position.z + 20f;
                 trailDots[i].transform.position = pos;
             }
@@ -1865,7 +1854,7 @@ public class Swing : MonoBehaviour, IPausable
        chamSprite.PlayAnim("Fall");
        iState = State.DEAD;
        grounded = false;
-       Physics.IgnoreLayerCollision(8, 11, true);
+       Physics.IgnoreLayerCollision(GROUND_LAYER, 11, true);
        Invoke("Reset", 1f);
     }
 
